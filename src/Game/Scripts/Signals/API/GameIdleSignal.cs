@@ -1,0 +1,9 @@
+using Assets.StrangeIoC.scripts.strange.extensions.signal.impl;
+
+namespace Assets.Game.Scripts.Signals.API
+{
+    internal class GameIdleSignal : Signal
+    {
+        
+    }
+}
