@@ -1,3 +1,4 @@
+using NGettext;
 namespace Assets.NGettext.Loaders
 {
     public interface ILoader

@@ -127,14 +127,14 @@ namespace Assets.Core.ViewManagerService.Services {
             return Has(type) ? _views[type][0] : null;
         }
 
-        public T Get<T>(bool createIfNotExists = false, string folder = null) where T : MonoBehaviour {
+        public T Get<T>(bool createIfNotExists = true, string folder = null) where T : MonoBehaviour {
             return (T) Get(typeof(T), createIfNotExists, folder);
         }
 
         /// <summary>
         /// Any view returned is moved to the last sibling and enabled if it was inactive.
         /// </summary>
-        public MonoBehaviour Get(Type type, bool createIfNotExists = false, string folder = null) {
+        public MonoBehaviour Get(Type type, bool createIfNotExists = true, string folder = null) {
             MonoBehaviour view = GetOnly(type, folder);
 
             if (view == null && createIfNotExists) {

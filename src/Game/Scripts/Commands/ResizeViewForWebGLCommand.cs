@@ -7,11 +7,8 @@ namespace Assets.Game.Scripts.Commands
     using Assets.StrangeIoC.scripts.strange.extensions.command.impl;
     using Assets.StrangeIoC.scripts.strange.extensions.context.api;
     using Assets.StrangeIoC.scripts.strange.extensions.dispatcher.eventdispatcher.api;
-    using Assets.StrangeIoC.scripts.strange.extensions.dispatcher.eventdispatcher.impl;
     using Assets.StrangeIoC.scripts.strange.extensions.injector;
     using Assets.StrangeIoC.scripts.strange.extensions.injector.api;
-    using Assets.StrangeIoC.scripts.strange.extensions.mediation.api;
-    using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
     using Assets.Core.ViewManagerService.Services.Interfaces;
     using UnityEngine;
     using DG.Tweening;

@@ -5,17 +5,14 @@ namespace Assets.Game.Scripts.Commands
     using Assets.Game.Scripts.SmartFoxService.Commands;
     using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
     using Assets.Game.Scripts.Views;
-    using Assets.Game.Scripts.Views.AlertViews;
     using Assets.StrangeIoC.scripts.strange.extensions.command.impl;
     using Assets.StrangeIoC.scripts.strange.extensions.dispatcher.eventdispatcher.api;
-    using Assets.StrangeIoC.scripts.strange.extensions.dispatcher.eventdispatcher.impl;
     using Assets.StrangeIoC.scripts.strange.extensions.injector;
     using Assets.StrangeIoC.scripts.strange.extensions.injector.api;
     using System.Collections;
     using UnityEngine;
     using DG.Tweening;
     using Assets.Core.ViewManagerService.Services.Interfaces;
-    using Assets.Core.LocalizationService.Services.Interfaces;
 
     /// <summary>
     /// After a lost connection, tears down every view and returns to the splash screen. Reason is

@@ -1,6 +1,5 @@
 namespace Assets.Game.Scripts.Commands
 {
-    using App.Core.AuthService.Services.Interfaces;
     using Assets.Game.Scripts.Signals;
     using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
     using Assets.Game.Scripts.Views;

@@ -5,8 +5,6 @@ using Assets.Game.Scripts.SmartFoxService.Services;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Signals;
 using Assets.Game.Scripts.SmartFoxService.Views;
-using Assets.Game.Scripts.SplashService.Commands;
-using Assets.Game.Scripts.SplashService.Signals;
 using Assets.StrangeIoC.scripts.strange.extensions.command.api;
 using Assets.StrangeIoC.scripts.strange.extensions.injector.api;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.api;

@@ -6,7 +6,6 @@ using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.Signals.API;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Signals;
-using Assets.Game.Scripts.Views.AlertViews;
 using Assets.Game.Scripts.Views.RoomViews;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;

@@ -4,7 +4,7 @@ using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.Signals.API;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
-using Assets.Game.Scripts.SmartFoxService.Services.SmartFoxExtensionCommands;
+using static Assets.Game.Scripts.SmartFoxService.Services.SmartFoxExtensionCommands;
 using Assets.Game.Scripts.SmartFoxService.Signals;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;

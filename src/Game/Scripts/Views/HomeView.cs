@@ -1,7 +1,3 @@
-using Assets.Game.Scripts.Models.Interfaces;
-using Assets.Game.Scripts.Models.VOs;
-using Assets.Game.Scripts.ModelServices.Signals;
-using Assets.Game.Scripts.Services.GameServices;
 using Assets.Game.Scripts.Views.HomeViews;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
@@ -13,8 +9,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Game.Scripts.Services.GameServices.Models;
-using Assets.Core.Services.FileService.Services.Interfaces;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Sfs2X.Entities;
@@ -31,7 +25,6 @@ using Assets.Game.Scripts.Views.LeaderboardViews;
 using Assets.Game.Scripts.Views.AlertViews;
 using Assets.Game.Scripts.Views.RoomViews;
 using Assets.Core.AudioService.Signals;
-using Assets.Game.Scripts.SmartFoxService.Services.SmartFoxExtensionCommands;
 
 namespace Assets.Game.Scripts.Views
 {

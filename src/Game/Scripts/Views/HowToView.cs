@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using TMPro;
 using DG.Tweening;
-using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 
 namespace Assets.Game.Scripts.Views

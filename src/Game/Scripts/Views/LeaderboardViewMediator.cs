@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Assets.Core.AudioService.Services.Enums;
 using Assets.Core.AudioService.Signals;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
-using Assets.Game.Scripts.Signals.ProfilByIdService.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;

@@ -1,4 +1,3 @@
-using Assets.Core.ViewManagerService.API.Components;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
 using TMPro;
 using UnityEngine;

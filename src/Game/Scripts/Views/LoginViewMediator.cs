@@ -1,4 +1,3 @@
-using Assets.Core.AudioService.Services.Enums;
 using Assets.Core.AudioService.Signals;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
@@ -15,10 +14,8 @@ using Sfs2X.Entities.Variables;
 using Sfs2X.Util;
 using Sfs2X.Logging;
 using Sfs2X.Core;
-using Sfs2X.Entities.Match;
 using Assets.Game.Scripts.ConfigLoaderService.Services.Interfaces;
 using Assets.Game.Scripts.Signals;
-using Assets.Game.Scripts.Signals.LeaderboardService.Signals;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
 using DG.Tweening;

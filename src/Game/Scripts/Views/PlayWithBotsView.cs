@@ -1,11 +1,7 @@
 using UnityEngine;
-using Assets.Core.ViewManagerService.API.Components;
 using Assets.Game.Scripts.SmartFoxService.Signals;
-using Assets.Game.Scripts.MatchService.Services.VOs;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using UnityEngine.UI;
-using Assets.Game.Scripts.ModelService.Services.Interfaces;
-using Assets.Game.Scripts.Signals.ActivePowerUpsService.Signals;
 using TMPro;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
 using DG.Tweening;

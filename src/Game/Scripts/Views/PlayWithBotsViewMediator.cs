@@ -11,7 +11,6 @@ using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
 using DG.Tweening;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Strings;
 
 namespace Assets.Game.Scripts.Views
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Strings;
 using System;
 using TMPro;
 using UnityEngine;

@@ -1,11 +1,9 @@
 using Assets.Core.AudioService.Signals;
 using Assets.Core.ViewManagerService.Services.Interfaces;
-using Assets.Game.Scripts.GameService.Models.Interfaces;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.Signals.API;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
-using Strings;
 using UnityEngine;
 
 namespace Assets.Game.Scripts.Views

@@ -5,7 +5,6 @@ using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.PersistenceService.Services.Interfaces;
 using Assets.Core.RoutineRunnerService.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
-using Assets.Game.Scripts.Models;
 using Assets.Game.Scripts.ProfilePictureService.Services.Interfaces;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Core.LocalizationService.Services;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.RoutineRunnerService.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;

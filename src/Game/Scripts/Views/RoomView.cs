@@ -1,7 +1,3 @@
-using Assets.Core.LocalizationService.Services.Interfaces;
-using Assets.Core.NetService.Services.Interfaces;
-using Assets.Game.Scripts.Services;
-using Assets.Game.Scripts.Services.Interfaces;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using System.Collections.Generic;
@@ -12,14 +8,10 @@ namespace Assets.Game.Scripts.Views
     using StrangeIoC.scripts.strange.extensions.mediation.impl;
     using StrangeIoC.scripts.strange.extensions.injector;
     
-    using Core.AudioService.Signals;
     using Core.ViewManagerService.Services.Interfaces;
-    using Game.Signals;
     using SmartFoxService.Services.VOs;
     using TMPro;
     using UnityEngine;
-    using UnityEngine.SceneManagement;
-    using UnityEngine.Scripting;
     using UnityEngine.UI;
 
     /// <summary>

@@ -12,7 +12,6 @@ using Assets.Game.Scripts.SmartFoxService.Signals;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.Core.AudioService.Signals;
-using Assets.Game.Scripts.Controllers;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;
 using Assets.Game.Scripts.Signals.API;
 using Assets.Game.Scripts.Views.AlertViews;

@@ -1,5 +1,4 @@
 using Assets.Core.InternetStatusService.Services.Interfaces;
-using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts.ConfigLoaderService.Services.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;

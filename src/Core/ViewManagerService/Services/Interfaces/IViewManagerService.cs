@@ -23,11 +23,8 @@ namespace Assets.Core.ViewManagerService.Services.Interfaces
         bool Has(Type type, string folder = null);
         T GetOnly<T>(string folder = null) where T : MonoBehaviour;
         MonoBehaviour GetOnly(Type type, string folder = null);
-        /// <summary>
-        /// With createIfNotExists left at false, Get is not asked to create a missing view.
-        /// </summary>
-        T Get<T>(bool createIfNotExists = false, string folder = null) where T : MonoBehaviour;
-        MonoBehaviour Get(Type type, bool createIfNotExists = false, string folder = null);
+        T Get<T>(bool createIfNotExists = true, string folder = null) where T : MonoBehaviour;
+        MonoBehaviour Get(Type type, bool createIfNotExists = true, string folder = null);
         bool Destroy<T>() where T : MonoBehaviour;
         bool Destroy(Type type);
         bool Destroy(MonoBehaviour view);

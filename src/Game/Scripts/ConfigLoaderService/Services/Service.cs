@@ -1,6 +1,5 @@
 namespace Assets.Game.Scripts.ConfigLoaderService.Services
 {
-    using App.Core.AuthService.Services.Interfaces;
     using Assets.Core.RoutineRunnerService.Interfaces;
     using Assets.Game.Scripts.ConfigLoaderService.Services.Interfaces;
     using Assets.Game.Scripts.ConfigLoaderService.Services.VOs;
@@ -13,7 +12,6 @@ namespace Assets.Game.Scripts.ConfigLoaderService.Services
     using System;
     using System.Collections;
     using UnityEngine;
-    using Assets.StrangeIoC.scripts.strange.extensions.dispatcher.eventdispatcher.impl;
 
     /// <summary>
     /// Loads ConfigVO from a URL. Settings are read from the Bootstrap component on the context

@@ -20,6 +20,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services
             CardDeal,
             TurnEnded,
             Started,
+            Stopped,
 
         }
 

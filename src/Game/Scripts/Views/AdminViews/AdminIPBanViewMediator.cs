@@ -1,4 +1,3 @@
-using Assets.Core.AudioService.Signals;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;

@@ -4,16 +4,13 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Assets.Core.AudioService.Signals;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Signals;
 using Assets.Game.Scripts.Signals.API;
-using Assets.Game.Scripts.Views.AlertViews;
 using Sfs2X.Entities;
 using Sfs2X.Core;
-using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.Core.RoutineRunnerService.Interfaces;
 

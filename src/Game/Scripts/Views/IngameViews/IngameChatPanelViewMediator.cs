@@ -4,9 +4,7 @@ using System.Globalization;
 using Assets.Core.AudioService.Signals;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.RoutineRunnerService.Interfaces;
-using Assets.Game.Scripts.Globals;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
-using Assets.Game.Scripts.Models.Interfaces;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
@@ -15,6 +13,7 @@ using Assets.Game.Scripts.Views.AlertViews;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Assets.StrangeIoC.scripts.strange.extensions.mediation.impl;
 using DG.Tweening;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

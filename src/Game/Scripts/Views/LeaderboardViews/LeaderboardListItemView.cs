@@ -1,7 +1,4 @@
-using Assets.Core.AudioService.Services.Enums;
-using Assets.Core.AudioService.Signals;
 using Assets.Core.ViewManagerService.Services.Interfaces;
-using Assets.Game.Scripts.Signals.ProfilByIdService.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Services.VOs.Interfaces;
 using Assets.Game.Scripts.Views.LeaderboardViews;

@@ -157,9 +157,9 @@ namespace Assets.Game.Scripts.Views.ProfileViews
 							// not from isChecked. Because the flag is read before Mute is sent,
 							// the switch and the request both flip the server-side state.
 							View.BlockRoomChatSwitcher.Checked = !UserHelper.IsChatRoomSilenced(user);
-							// This reads the same pre-request flag: a silenced user gets Unmute
-							// and an unsilenced one gets Mute.
-							ProfileAdminService.Mute(user, UserHelper.IsChatRoomSilenced(user) ? MuteType.Unmute : MuteType.Mute);
+							// This reads the same pre-request flag: a silenced user gets None
+							// and an unsilenced one gets Room.
+							ProfileAdminService.Mute(user, UserHelper.IsChatRoomSilenced(user) ? MuteType.None : MuteType.Room);
 						}
 					},
 					new AlertButtonVO
@@ -192,13 +192,13 @@ namespace Assets.Game.Scripts.Views.ProfileViews
 						OnClicked = () =>
 						{
 							// When val is true, the request silences everything. When it is false,
-							// it lifts the silence with Unmute.
+							// it lifts the silence with None.
 							bool val = (UserHelper.IsChatAllSilenced(user) == false);
 							View.BlockAllChatSwitcher.Checked = val;
 							// This keeps the room switch locked exactly while all chat is
 							// silenced, matching the rule set in OnRegister.
 							View.BlockRoomChatSwitcher.Interactable = (val == false);
-							ProfileAdminService.Mute(user, val ? MuteType.SilenceAll : MuteType.Unmute);
+							ProfileAdminService.Mute(user, val ? MuteType.Everywhere : MuteType.None);
 						}
 					},
 					new AlertButtonVO

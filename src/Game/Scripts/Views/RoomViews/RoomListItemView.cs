@@ -7,10 +7,7 @@ using Sfs2X.Entities;
 using UnityEngine.UI;
 using UnityEngine;
 using Assets.Game.Scripts.Signals;
-using Assets.Core.AudioService.Signals;
-using Assets.Game.Scripts.Controllers;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
-using Assets.Game.Scripts.Views.AlertViews;
 
 namespace Assets.Game.Scripts.Views.RoomViews
 {

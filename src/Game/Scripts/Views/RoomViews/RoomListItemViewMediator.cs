@@ -1,5 +1,4 @@
 using Assets.Core.AudioService.Signals;
-using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts.ProfilePictureService.Services.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;

@@ -5,7 +5,6 @@ namespace Assets.Game.Scripts.ConfigLoaderService.Services.VOs
     using Facebook.Unity;
     using System;
     using UnityEngine;
-    using UnityEngine.Networking;
 
     /// <summary>
     /// Server settings parsed from JSON by JsonUtility. Field names must match the JSON keys, and

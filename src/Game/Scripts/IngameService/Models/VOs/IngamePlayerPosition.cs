@@ -10,5 +10,7 @@ namespace Assets.Game.Scripts.IngameService.Models.VOs
         Left = 2,
         Top = 3,
         Right = 4,
+        // Watching is None under another name: no side holds the turn.
+        Watching = None,
     }
 }
