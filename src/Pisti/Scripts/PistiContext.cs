@@ -1,4 +1,3 @@
-using Assets.StrangeIoC.scripts.strange.extensions.mediation.api;
 using Assets.StrangeIoC.scripts.strange.extensions.context.api;
 using Assets.Core;
 using Assets.Core.ViewManagerService;
@@ -6,13 +5,8 @@ using Assets.Core.RoutineRunnerService;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.Signals.API;
 using Assets.Game.Scripts.SmartFoxService.Signals;
-using NineCardNinePoints.Models.Interfaces;
-using NineCardNinePoints.Models;
-using Assets.Core.MoneyService.Signals;
-using Assets.Core.MoneyService;
 using Assets.Pisti.Scripts.Commands;
 using Assets.Pisti.Scripts.Models;
-using Assets.WardsCore.Scripts.Common;
 using Assets.Pisti.Scripts.Views;
 using Assets.Pisti.Scripts.Models.Interfaces;
 using Assets.Core.Signals;

@@ -37,10 +37,12 @@ namespace Assets.Pisti.Scripts.Views
             }
             
             RoomVO room = RoomService.GetRoom(View.RoomName);
-            // If the room is unknown, the method returns before the buttons and the destroy signal
-            // are wired, and before any labels are set.
+            // An unknown room closes the form as well.
             if (room == null)
+            {
+                OnCloseButtonClicked();
                 return;
+            }
             
             // Uses the lower bound of BetRange as the default bet. For example, "100 - 500" gives
             // "100".

@@ -50,17 +50,15 @@ namespace Assets.Pisti.Scripts.Views
             var isCanak = View.Data.ContainsKey("canak") && View.Data.GetBool("canak");
             if (!isCanak)
                 isCanak = View.Data.ContainsKey("score") && View.Data.GetInt("score") == 0;
-            // A positive score always takes priority over the pot message, even if the canak flag
-            // is set.
-            if (score > 0)
-            {
-                View.Text.text = LocalizationService._("{0} oyunu {1} sayı ile bitirip {2} chip kazanmıştır.",
-                    userName, score, chips);
-            }
-            else if (isCanak)
+            if (isCanak)
             {
                 View.Text.text = LocalizationService._("{0} çanağı kırarak {1} chip kazandı.",
                     userName, (canak + chips).ToCasual());
+            }
+            else if (score > 0)
+            {
+                View.Text.text = LocalizationService._("{0} oyunu {1} sayı ile bitirip {2} chip kazanmıştır.",
+                    userName, score, chips);
             }
             else
             {

@@ -42,8 +42,8 @@ namespace Assets.Pisti.Scripts.Views
             // A timer of 0 means no time limit.
             View.TimeText.text = room.Timer == 0 ? LocalizationService._("Yok") : room.Timer.ToString();
             
-            // The target score is read from the raw room object under "gameCount".
-            View.ScoreText.text = room.Object.GetInt("gameCount").ToString();
+            // The target score is the table's "gs" setting, as the create form writes it.
+            View.ScoreText.text = room.Score.ToString();
             
             View.ChatsSwitcher.Checked = room.GeneralChat;
             View.SpectatorChatSwitcher.Checked = room.SpectatorChat;

@@ -2,7 +2,6 @@ using Assets.Core.AudioService.Signals;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts;
-using Assets.Pisti.Scripts.Interactors;
 using Assets.Pisti.Scripts.Models.Interfaces;
 using Assets.Pisti.Scripts.Views;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;

@@ -5,7 +5,6 @@ using Assets.Core.AudioService.Signals;
 using Assets.CardGameUtils;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
-using Assets.Game.Scripts.Helpers;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.IngameService.Models.VOs;
 using Assets.Game.Scripts.LoginService.Services.Enums;
@@ -28,7 +27,6 @@ using Sfs2X.Requests;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -212,8 +210,8 @@ namespace Assets.Pisti.Scripts.Views
 
         /// <summary>
         /// Sets a player's score indicator. In 4 player games the partner two seats away shows the
-        /// same value. A negative value hides it; reaching the room's "score" setting turns it
-        /// green.
+        /// same value. A negative value hides it; reaching the table's target score ("gs") turns
+        /// it green.
         /// </summary>
         private void SetHandCount(IngamePlayerPosition position, int value)
         {
@@ -239,7 +237,7 @@ namespace Assets.Pisti.Scripts.Views
 
                 this._handCountIndicators[responsiblePosition].Text.text = value.ToString();
                 this._handCountIndicators[responsiblePosition].gameObject.SetActive(value >= 0);
-                this._handCountIndicators[responsiblePosition].Background.color = value >= GameRoomHelper.Settings(RoomService.CurrentGame).Object.GetInt("score") ? HandCountView.Green : HandCountView.Red;
+                this._handCountIndicators[responsiblePosition].Background.color = value >= GameRoomHelper.Settings(RoomService.CurrentGame).Score ? HandCountView.Green : HandCountView.Red;
             }
         }
 
@@ -460,9 +458,9 @@ namespace Assets.Pisti.Scripts.Views
                 ClearCardStacks();
             }
 
-            // Fills the score indicators for the other seats. In 4 player games, seats 1 and 3 use
-            // score index 0 and seat 2 uses index 1; in 2 player games seat 1 uses index 0.
-            for (int i = 1; i < RoomService.CurrentGame.MaxUsers; i++)
+            // Fills the score indicators for every seat: seats 1 and 3 use score index 0, seats 2
+            // and 4 index 1.
+            for (int i = 1; i <= RoomService.CurrentGame.MaxUsers; i++)
             {
                 int index = 0;
                 if (RoomService.CurrentGame.MaxUsers == 4)
