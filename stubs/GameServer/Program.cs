@@ -1,5 +1,6 @@
 // Starts the game server stand-in: dotnet run --project stubs/GameServer -- [--port 8888] [--root NAME] [--operator NAME]
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace GameServer
@@ -19,6 +20,14 @@ namespace GameServer
             var server = new Server();
             port = server.Start(port, root, operatorName);
             Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + "/ (config.json, websocket); Ctrl+C stops it.");
+            // Console lines: "sm TEXT" / "sm chat TEXT" push a system message, "vip NAME DAYS", "tm NAME TEXT" (Zone.RunConsoleLine).
+            // Not in a background job (started with &): the shell would stop the whole server for using its terminal.
+            if (Console.IsInputRedirected || OperatingSystem.IsWindows() || tcgetpgrp(0) == getpgrp())
+                new Thread(() =>
+                {
+                    string line;
+                    while ((line = Console.ReadLine()) != null) server.Zone.RunConsoleLine(line);
+                }) { IsBackground = true }.Start();
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) =>
             {
@@ -29,5 +38,11 @@ namespace GameServer
             stop.WaitOne();
             server.Stop();
         }
+
+        [DllImport("libc")]
+        private static extern int tcgetpgrp(int fd);
+
+        [DllImport("libc")]
+        private static extern int getpgrp();
     }
 }

@@ -89,7 +89,7 @@ namespace GameServer
                 if (path == "/websocket" && request.IsWebSocketRequest)
                 {
                     var socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
-                    await RunSession(new Session(socket));
+                    await RunSession(new Session(socket) { Ip = request.RemoteEndPoint.Address.ToString() });
                     return;
                 }
                 if (path == "/config.json")
@@ -225,6 +225,7 @@ namespace GameServer
     {
         internal readonly WebSocket Socket;
         internal readonly Channel<string> Outgoing = Channel.CreateUnbounded<string>();
+        internal string Ip;
 
         internal Session(WebSocket socket)
         {

@@ -379,7 +379,7 @@ namespace GameServer
             }
         }
 
-        // Any non-empty name that is not logged in already; the user variables of SERVER.md §4.2-4.3.
+        // Any non-empty name that is not logged in already nor banned (Admit); the user variables of SERVER.md §4.2-4.3.
         private void Login(Session session, string name)
         {
             if (session.User != null || string.IsNullOrEmpty(name) || GetUserByName(name) != null)
@@ -387,10 +387,16 @@ namespace GameServer
                 session.Send(Error("loginErr", string.IsNullOrEmpty(name) ? 1 : 2, string.IsNullOrEmpty(name) ? "Empty user name" : "Already logged in"));
                 return;
             }
+            var refusal = Admit(session, name);
+            if (refusal != null)
+            {
+                session.Send(Error("loginErr", 3, refusal));
+                return;
+            }
             if (!UserRecords.TryGetValue(name, out var variables))
                 UserRecords[name] = variables = NewUserVariables(name);
             var user = new ZoneUser { Id = ++_lastId, Name = name, Session = session, Variables = variables };
-            user.PrivilegeId = name == _root ? 3 : name == _operator ? 8 : 0;
+            user.PrivilegeId = Privilege(name);
             session.User = user;
             Users.Add(user);
             var login = Message("login");
