@@ -1,6 +1,7 @@
 // Stand-in for StrangeIoC's signals: typed events with listeners, one-shot listeners and a hook for the command binder.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Assets.StrangeIoC.scripts.strange.extensions.signal.impl
 {
@@ -23,10 +24,11 @@ namespace Assets.StrangeIoC.scripts.strange.extensions.signal.impl
 
         internal void RemoveRaw(Action<object[]> raw) => _entries.RemoveAll(e => e.raw == raw);
 
-        /// <summary>Calls the listeners present when the dispatch starts, in the order they were added.</summary>
+        /// <summary>Calls the listeners present when the dispatch starts, in the order they were added, and the command binder's
+        /// after them (LoginWithSmartFoxCommand reads the LoginService.Info that a listener of the same signal sets).</summary>
         protected void Fire(object[] payload, Action<Delegate> call)
         {
-            foreach (Entry e in _entries.ToArray())
+            foreach (Entry e in _entries.OrderBy(x => x.raw != null).ToArray())
             {
                 if (e.once) _entries.Remove(e);
                 if (e.raw != null) e.raw(payload);
