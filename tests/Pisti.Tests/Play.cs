@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -17,6 +18,7 @@ namespace Pisti.Tests
     {
         public readonly GameServer.Server Server = new GameServer.Server();
         public readonly int Port;
+        public readonly List<Peer> Peers = new List<Peer>();
         readonly GameObject _root;
         readonly string _prefs = Path.Combine(Path.GetTempPath(), "pisti-test-" + Guid.NewGuid() + ".json");
 
@@ -42,6 +44,7 @@ namespace Pisti.Tests
             {
                 Assert.True(DateTime.Now < end, "timed out; the screen:\n" + Scene.Show() + "exceptions:\n" + string.Join("\n", Host.Exceptions));
                 Host.Frame();
+                foreach (var peer in Peers) peer.Client.ProcessEvents();
                 Thread.Sleep(5);
             }
         }
@@ -80,6 +83,7 @@ namespace Pisti.Tests
         {
             Host.Quit();
             Host.Reset();
+            foreach (var peer in Peers) peer.Client.Disconnect();
             if (Server.Zone != null) Server.Stop();
             File.Delete(_prefs);
         }
