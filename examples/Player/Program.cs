@@ -1,8 +1,9 @@
 // The player: Unity's part of the run. Builds the scene, runs frames in real time and takes commands from stdin:
-// dotnet run --project examples/Player -- [CONFIG_URL] [PREFS_FILE]
+// dotnet run --project examples/Player -- [--webgl] [CONFIG_URL] [PREFS_FILE]
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -12,8 +13,11 @@ namespace Player
     {
         public static void Main(string[] args)
         {
+            // --webgl: the browser build.
+            bool webgl = args.Contains("--webgl");
+            args = args.Where(a => a != "--webgl").ToArray();
             if (args.Length > 1) PlayerPrefs.FilePath = args[1];
-            Scene.Build(args.Length > 0 ? args[0] : "http://127.0.0.1:8888/config.json");
+            Scene.Build(args.Length > 0 ? args[0] : "http://127.0.0.1:8888/config.json", webgl);
 
             // Stdin is read on its own thread; the commands run on the frame thread between frames.
             var lines = new BlockingCollection<string>();

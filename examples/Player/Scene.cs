@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Assets.Game.Scripts;
+using Assets.Game.Scripts.IngameService.Models.VOs;
+using Assets.Game.Scripts.WebGL;
 using Assets.Pisti.Scripts;
+using Assets.Pisti.Scripts.Views;
+using Assets.UIExtensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,8 +22,11 @@ namespace Player
         // The main root (Bootstrap, Canvas with CanvasScaler and Image, the shadow image), Sounds, then the Pişti root
         // (PistiBootstrap; its first child "Pisti" is the root of the table's views) and PistiSounds. A root is built
         // inactive: its Awake starts the context, whose InitCommand needs the view root already there.
-        public static GameObject Build(string configUrl)
+        // webgl: the browser build, whose page holds the WebGL container (the table chat and the salon chat window in
+        // it) and the bottom bar beside the views.
+        public static GameObject Build(string configUrl, bool webgl = false)
         {
+            Host.Prefab = Prefab;
             var root = new GameObject("Main");
             root.SetActive(false);
             _canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(Image));
@@ -30,6 +37,14 @@ namespace Player
             bootstrap.ConfigURL = configUrl;
             bootstrap.ShadowImage = shadow.GetComponent<Image>();
 
+            if (webgl)
+            {
+                Application.platform = RuntimePlatform.WebGLPlayer;
+                var page = Prefab<WebGLContainerView>(_canvas);
+                Prefab<WebGLGameChatView>(page.ChatContainer);
+                Prefab<WebGLIngameRoomChatView>(page.gameObject);
+                Prefab<WebGLBottomView>(_canvas);
+            }
             Prefab<Sounds>();
             root.SetActive(true);
 
@@ -44,11 +59,121 @@ namespace Player
         }
 
         // A scene object filled like a prefab's (its clips are blank assets, not null).
-        static void Prefab<T>() where T : Component
+        static T Prefab<T>(GameObject parent = null) where T : Component
         {
-            var go = Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
+            var go = Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name), parent?.transform);
             go.name = typeof(T).Name;
-            go.AddComponent<T>();
+            return go.AddComponent<T>();
+        }
+
+        // What the prefabs hold beyond their fields (Host.Prefab).
+        static void Prefab(Component c)
+        {
+            // The table's seat sides.
+            if (c is Assets.Game.Scripts.Views.IngameView table)
+            {
+                table.PlayerBottom.Position = IngamePlayerPosition.Bottom;
+                table.PlayerRight.Position = IngamePlayerPosition.Right;
+                table.PlayerLeft.Position = IngamePlayerPosition.Left;
+            }
+            // The table's chat panel is its chat view's own object: the view hides itself, the chat button shows the panel.
+            if (c is Assets.Game.Scripts.Views.IngameView t && t.ChatPanel.gameObject != t.ChatPanelView.gameObject)
+            {
+                Object.DestroyImmediate(t.ChatPanel.gameObject);
+                t.ChatPanel = t.ChatPanelView.GetComponent<RectTransform>();
+            }
+            // The salon's and the table's "Özel Sohbet" button (only its text is a field).
+            if (c is Assets.Game.Scripts.Views.IngameView || c is Assets.Game.Scripts.Views.RoomView)
+                new GameObject("PrivateChatButton", typeof(Image), typeof(Button), typeof(Assets.Game.Scripts.Views.PrivateChatViews.PrivateChatButtonView)).transform.SetParent(c.transform, false);
+            // The salon's table and user list rows are prefab assets (out of the scene) with their views, so a row's view
+            // starts once its table or user is given.
+            if (c is Assets.Game.Scripts.Views.RoomView salon) Asset(salon.RoomItemPrefab, typeof(Assets.Game.Scripts.Views.RoomViews.RoomListItemView));
+            if (c is Assets.Game.Scripts.Views.RoomViews.RoomUserListView users) Asset(users.ItemPrefab, typeof(Assets.Game.Scripts.Views.RoomViews.RoomUserListItemView));
+            // Each capture pile of the board starts with its pişti container.
+            if (c is Assets.Pisti.Scripts.Views.IngameView board)
+                foreach (var stack in new[] { board.BottomCardStack, board.TopCardStack, board.RightCardStack })
+                    new GameObject("PistiContainer") { tag = "PistiContainer" }.transform.SetParent(stack, false);
+            // The admin panel's tabs carry their views; the profile's moderation panel is a prefab asset with its view, whose
+            // user is given before it starts. Durations in minutes, reasons, privilege ids.
+            if (c is Assets.Game.Scripts.Views.AdminView admin)
+            {
+                admin.TabBan.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminBanView>();
+                admin.TabIPBan.AddComponent<Assets.Game.Scripts.Views.AdminIPBanView>();
+                admin.TabUser.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminUserView>();
+                admin.TabPrivilege.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminPrivilegeView>();
+                admin.TabRoom.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminRoomView>();
+                admin.TabMarquee.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminMarqueeView>();
+            }
+            string[] minutes = { "60", "1440", "4320", "10080", "43200", "59999940" };
+            if (c is Assets.Game.Scripts.Views.AdminViews.AdminBanView ban)
+            {
+                Toggles(ban.BanDurationToggleGroup, minutes);
+                Under(ban.UserSelector, ban.UserSelectorScroller, ban.UserSelectorCloseButton);
+            }
+            if (c is Assets.Game.Scripts.Views.AdminViews.AdminPrivilegeView level) Toggles(level.LevelToggleGroup, "0", "3", "4", "5", "6", "7", "8");
+            if (c is Assets.Game.Scripts.Views.AdminViews.AdminRoomView room)
+            {
+                Under(room.HideFromListsContainer, room.HideFromListsSwitcher);
+                Under(room.BulkUnbanContainer, room.AdminUsernameInputField, room.UnBanButton);
+            }
+            if (c is Assets.Game.Scripts.Views.ProfileView profile)
+            {
+                var assets = new GameObject("Assets");
+                assets.SetActive(false);
+                profile.AdminPanelPrefab.transform.SetParent(assets.transform, false);
+                profile.AdminPanelPrefab.AddComponent<Assets.Game.Scripts.Views.ProfileViews.ProfileAdminPanelView>();
+            }
+            if (c is Assets.Game.Scripts.Views.ProfileViews.ProfileAdminPanelView panel)
+            {
+                Toggles(panel.TimeToggleGroup, minutes.Append("ip").ToArray());
+                Toggles(panel.ReasonToggleGroup, "Küfür", "Hakaret", "Siyaset", "Diğer");
+                Under(panel.ContainerChatKick, panel.ContainerChat.transform, panel.ContainerKick.transform);
+                Under(panel.ContainerChat, panel.BlockRoomChatSwitcher, panel.BlockRoomChatSwitcherText, panel.BlockAllChatSwitcher, panel.BlockAllChatSwitcherText);
+                Under(panel.ContainerKick, panel.KickButton, panel.KickButtonText, panel.KickInfoText);
+                Under(panel.ContainerChip, panel.ContainerChipAdd.transform, panel.ContainerChipSet.transform);
+                Under(panel.ContainerChipAdd, panel.ChipsAddButton, panel.ChipsAddButtonText, panel.ChipsAddLabel, panel.ChipsAddInfoText);
+                Under(panel.ContainerChipSet, panel.ChipsSetButton, panel.ChipsSetButtonText, panel.ChipsSetLabel, panel.ChipsSetInfoText);
+                Under(panel.ContainerBan, panel.TimeToggleGroup, panel.ReasonToggleGroup, panel.BanButton, panel.BanButtonText);
+            }
+            // The browser layout's rows and lines are prefab assets; the bottom bar's row with its view.
+            if (c is WebGLBottomView bar) Asset(bar.ListItemPrefab, typeof(Assets.Game.Scripts.WebGL.BottomViews.WebGLBottomListItemView));
+            if (c is WebGLGameChatView side)
+            {
+                Asset(side.MessagePrefab, typeof(TextMeshProUGUI));
+                Asset(side.UserPrefab, typeof(Assets.Game.Scripts.Views.IngameViews.IngameChatUserItemView));
+            }
+            if (c is WebGLIngameRoomChatView window) Asset(window.MessagePrefab, typeof(TextMeshProUGUI));
+            // The create form's toggles, each named after the value of its UIItemValue, the first of a group on.
+            if (!(c is CreateGameView form)) return;
+            Toggles(form.TypeToggleGroup, "2", "4");
+            Toggles(form.TimeToggleGroup, "0", "15");
+            Toggles(form.ScoreToggleGroup, "101", "151");
+        }
+
+        // A section's controls sit in its container, which the mediator shows or hides.
+        static void Under(GameObject container, params Component[] parts)
+        {
+            foreach (Component part in parts) part.transform.SetParent(container.transform, false);
+        }
+
+        // A prefab asset: out of the scene (under an inactive object), with its view.
+        static void Asset(GameObject prefab, System.Type view)
+        {
+            var assets = new GameObject("Assets");
+            assets.SetActive(false);
+            prefab.transform.SetParent(assets.transform, false);
+            prefab.AddComponent(view);
+        }
+
+        static void Toggles(ToggleGroup group, params string[] values)
+        {
+            foreach (string value in values)
+            {
+                var toggle = new GameObject(value, typeof(Toggle), typeof(UIItemValue));
+                toggle.transform.SetParent(group.transform, false);
+                toggle.GetComponent<UIItemValue>().Value = value;
+                toggle.GetComponent<Toggle>().isOn = value == values[0];
+            }
         }
 
         // The screen's top objects: the main canvas's children, then the Pişti views' root.
@@ -61,7 +186,9 @@ namespace Player
             GameObject go = null;
             foreach (string name in path.Split('/'))
             {
-                go = children.FirstOrDefault(c => c.activeInHierarchy && c.name == name);
+                // "Name#2" is the second active object of that name (as Show tells them apart).
+                string[] n = name.Split('#');
+                go = children.Where(c => c.activeInHierarchy && c.name == n[0]).ElementAtOrDefault(n.Length > 1 ? int.Parse(n[1]) - 1 : 0);
                 if (go == null) return null;
                 children = go.transform.Cast<Transform>().Select(t => t.gameObject);
             }
@@ -122,6 +249,9 @@ namespace Player
         {
             if (!go.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(go.name);
+            // The second and later active siblings of one name are shown as "Name#2", "Name#3", ...
+            int n = go.transform.parent == null ? 1 : go.transform.parent.Cast<Transform>().TakeWhile(t => t != go.transform).Count(t => t.gameObject.activeInHierarchy && t.name == go.name) + 1;
+            if (n > 1) sb.Append('#').Append(n);
             string text = TextOf(go);
             if (text != null) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
             if (Get<InputField>(go) != null) sb.Append(" [input]");

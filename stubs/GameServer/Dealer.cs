@@ -2,7 +2,8 @@
 // Rules chosen here:
 // - a game is one shuffled 52-card deck: four cards to each seat and four to the table (the first three face down),
 //   four more to each seat whenever the hands are empty; seat 1 plays first, then 2, 3, 4; the game ends when the deck
-//   and the hands are empty (the target score "gs" is only shown by the client);
+//   and the hands are empty (the target score "gs" is only shown by the client); the next deal or the result comes 2 s
+//   after the last card, once the clients have shown it (the client queues a deal that comes with it before that card);
 // - a card of the table's top rank, or a Jack, takes the pile; taking a lone card is a pişti; the cards left on the
 //   table at the end go to the seat that took last;
 // - points: a pişti 10, each Jack and Ace 1, 2♣ 2, 10♦ 3, most cards 3 (none on a tie); seats 1/3 and 2/4 score
@@ -21,8 +22,10 @@ namespace GameServer
 {
     public partial class Zone
     {
-        private const int PauseSeconds = 30;
+        private const int PauseSeconds = 30, DealPause = 2;
         private static readonly Random Shuffler = new Random();
+        // The next game's deck, top card first (a test's chosen order), else a shuffled one.
+        public List<int> NextDeck;
 
         private static int Rank(int card) { return (card - 1) % 13 + 1; }
 
@@ -39,7 +42,8 @@ namespace GameServer
             t.Turn = 1;
             t.LastTaker = 0;
             t.FirstTaken = false;
-            t.Deck = Enumerable.Range(1, 52).OrderBy(_ => Shuffler.Next()).ToList();
+            t.Deck = NextDeck ?? Enumerable.Range(1, 52).OrderBy(_ => Shuffler.Next()).ToList();
+            NextDeck = null;
             t.Hands = new List<int>[t.Seats.Length];
             PushTable(t);
             Send(t.Room, "$SG", new SFSObject());
@@ -118,8 +122,13 @@ namespace GameServer
             played.PutBool("p", pisti);
             played.PutInt("lw", lastWinner);
             Send(t.Room, "$TC", played);
-            if (over) Finish(t);
-            else if (t.Hands.All(h => h.Count == 0)) Deal(t, false);
+            if (over || t.Hands.All(h => h.Count == 0))
+                Schedule(DealPause, () =>
+                {
+                    if (_tables.ContainsKey(t.Room) && t.Playing)
+                        if (over) Finish(t);
+                        else Deal(t, false);
+                });
             else PlayBot(t);
         }
 
@@ -167,7 +176,7 @@ namespace GameServer
 
         private void PlayBot(Table t)
         {
-            if (!t.Playing || !t.Bots.Contains(t.Turn) || t.PausedBy != null) return;
+            if (!t.Playing || !t.Bots.Contains(t.Turn) || t.PausedBy != null || t.Hands[t.Turn].Count == 0) return;
             var moves = t.Moves;
             Schedule(1, () =>
             {

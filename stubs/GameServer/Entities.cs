@@ -1,4 +1,5 @@
 // The game server stand-in's users and rooms (in memory).
+using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 
@@ -15,6 +16,8 @@ namespace GameServer
         public SFSObject Variables { get; internal set; }
         public List<ZoneRoom> Rooms { get; } = new List<ZoneRoom>();
         public HashSet<string> Groups { get; } = new HashSet<string>();
+        // When the user last sent the keep-alive "$CT".
+        public DateTime LastKeepAlive { get; internal set; }
     }
 
     public class ZoneRoom

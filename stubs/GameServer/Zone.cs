@@ -50,8 +50,9 @@ namespace GameServer
                 var command = method.GetCustomAttribute<CommandAttribute>();
                 if (command != null) _commands[command.Cmd] = (Handler)method.CreateDelegate(typeof(Handler), this);
             }
+            // A salon's chat is on until an admin's "$EGC" turns it off.
             foreach (var salon in Salons)
-                CreateRoom(salon, salon, false, SalonSize);
+                CreateRoom(salon, salon, false, SalonSize).Variables.PutBool("chatStatus", true);
         }
 
         public string Name { get { return "Pisti"; } }
@@ -292,7 +293,7 @@ namespace GameServer
         {
             if (c == "login")
             {
-                Login(session, m.GetUtfString("un"));
+                Login(session, m.GetUtfString("un"), m.GetSFSObject("p"));
                 return;
             }
             if (user == null) return;
@@ -379,9 +380,21 @@ namespace GameServer
             }
         }
 
+        // The Facebook stand-in's one local test user: its access token -> its user id, the name of its account.
+        private static readonly Dictionary<string, string> FacebookUsers = new Dictionary<string, string> { { "local-test-token", "100000000000001" } };
+
         // Any non-empty name that is not logged in already nor banned (Admit); the user variables of SERVER.md §4.2-4.3.
-        private void Login(Session session, string name)
+        // A Facebook login's name is its token, taken to its user's account; a guest whose name is online gets a fresh
+        // guest account (the name plus a number), whose name the client keeps for its next guest login.
+        private void Login(Session session, string name, ISFSObject parameters)
         {
+            if (parameters.GetBool("isFacebook") && FacebookUsers.TryGetValue(name, out var userId)) name = userId;
+            if (parameters.GetBool("isGuest") && GetUserByName(name) != null)
+            {
+                var n = 2;
+                while (UserRecords.ContainsKey(name + n)) n++;
+                name += n;
+            }
             if (session.User != null || string.IsNullOrEmpty(name) || GetUserByName(name) != null)
             {
                 session.Send(Error("loginErr", string.IsNullOrEmpty(name) ? 1 : 2, string.IsNullOrEmpty(name) ? "Empty user name" : "Already logged in"));
@@ -489,6 +502,7 @@ namespace GameServer
         [Command("$CT")]
         private void KeepAlive(ZoneUser user, ISFSObject parameters, ZoneRoom room)
         {
+            user.LastKeepAlive = DateTime.UtcNow;
         }
 
         #endregion

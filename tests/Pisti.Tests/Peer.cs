@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Sfs2X;
 using Sfs2X.Core;
+using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X.Util;
@@ -25,7 +26,8 @@ namespace Pisti.Tests
             Client.Connect(new ConfigData { Host = "127.0.0.1", Port = play.Port, Zone = "Pisti" });
             play.Until(() => Client.IsConnected);
             Client.Send(new LoginRequest(name, "secret", "Pisti", new SFSObject()));
-            play.Until(() => Client.MySelf != null);
+            // A refused login (LOGIN_ERROR) leaves MySelf null.
+            play.Until(() => Client.MySelf != null || Events.Any(e => e.Type == SFSEvent.LOGIN_ERROR));
         }
 
         // The parameters of the last extension response with this command, or null.
@@ -39,6 +41,9 @@ namespace Pisti.Tests
             play.Until(() => Client.GetRoomByName(room) != null && Client.JoinedRooms.Contains(Client.GetRoomByName(room)));
         }
 
-        public void Send(string cmd, ISFSObject parameters = null) => Client.Send(new ExtensionRequest(cmd, parameters ?? new SFSObject()));
+        public void Send(string cmd, ISFSObject parameters = null, Room room = null) => Client.Send(new ExtensionRequest(cmd, parameters ?? new SFSObject(), room));
+
+        // The game Room it is in, or null.
+        public Room Table => Client.JoinedRooms.FirstOrDefault(r => r.IsGame);
     }
 }

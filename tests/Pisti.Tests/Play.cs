@@ -19,10 +19,11 @@ namespace Pisti.Tests
         public readonly GameServer.Server Server = new GameServer.Server();
         public readonly int Port;
         public readonly List<Peer> Peers = new List<Peer>();
-        readonly GameObject _root;
+        GameObject _root;
         readonly string _prefs = Path.Combine(Path.GetTempPath(), "pisti-test-" + Guid.NewGuid() + ".json");
 
-        public Play(bool startServer = true)
+        // root and operatorName: the users the stand-in makes root and operator; webgl: the browser build.
+        public Play(bool startServer = true, string root = null, string operatorName = null, bool webgl = false)
         {
             Host.Reset();
             PlayerPrefs.FilePath = _prefs;
@@ -30,8 +31,8 @@ namespace Pisti.Tests
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            if (startServer) Server.Start(Port);
-            _root = Scene.Build("http://127.0.0.1:" + Port + "/config.json");
+            if (startServer) Server.Start(Port, root, operatorName);
+            _root = Scene.Build("http://127.0.0.1:" + Port + "/config.json", webgl);
         }
 
         // The main context's instance of T.
@@ -71,6 +72,17 @@ namespace Pisti.Tests
         }
 
         public string Text(string path) => Scene.Text(path);
+
+        internal Bootstrap Bootstrap => _root.GetComponent<Bootstrap>();
+
+        // The player's next start: the scene quits and a new one starts on the same prefs file and server.
+        public void Restart()
+        {
+            Host.Quit();
+            Host.Reset();
+            PlayerPrefs.FilePath = _prefs;
+            _root = Scene.Build("http://127.0.0.1:" + Port + "/config.json");
+        }
 
         // Starts and logs in as a guest; the home view shows the user.
         public void LogInAsGuest()

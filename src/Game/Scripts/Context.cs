@@ -32,6 +32,8 @@ using Assets.Game.Scripts.Views.RoomViews;
 using Assets.Game.Scripts.Views.AdminViews;
 using Assets.Core.AdService;
 using Assets.Game.Scripts.Signals.API;
+using Assets.Game.Scripts.WebGL;
+using Assets.Game.Scripts.WebGL.BottomViews;
 using UnityEngine;
 
 namespace Assets.Game.Scripts
@@ -130,6 +132,9 @@ namespace Assets.Game.Scripts
             commandBinder.Bind<ShowChatResultMessageSignal>().To<ShowChatResultMessageCommand>();
 
             commandBinder.Bind<BreadcrumbsUpdatedSignal>().To<ControlBackgroundShadowCommand>();
+            // The browser build scales each new view for the page.
+            if (Application.platform == RuntimePlatform.WebGLPlayer)
+                commandBinder.Bind<ViewCreatedSignal>().To<ResizeViewForWebGLCommand>();
 
 
             // MediationBinding ----------------------------------------------
@@ -188,6 +193,12 @@ namespace Assets.Game.Scripts
             mediationBinder.Bind<PlayWithBotsView>().To<PlayWithBotsViewMediator>();
 
             mediationBinder.Bind<RadioView>().To<RadioViewMediator>();
+
+            mediationBinder.Bind<WebGLContainerView>().To<WebGLContainerViewMediator>();
+            mediationBinder.Bind<WebGLBottomView>().To<WebGLBottomViewMediator>();
+            mediationBinder.Bind<WebGLBottomListItemView>().To<WebGLBottomListItemViewMediator>();
+            mediationBinder.Bind<WebGLGameChatView>().To<WebGLGameChatViewMediator>();
+            mediationBinder.Bind<WebGLIngameRoomChatView>().To<WebGLIngameRoomChatViewMediator>();
 
             // Bind Signals
             injectionBinder.Bind<RequestCreateGameSignal>().ToSingleton().CrossContext();

@@ -18,6 +18,9 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by messages and coroutines (Unity logs them and goes on); tests can check it.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
+        /// <summary>What the missing prefabs hold beyond their serialized fields: called with each component added to a placeholder object, its fields filled, for the host to add to.</summary>
+        public static Action<Component> Prefab;
+
         /// <summary>Runs one frame: pending Starts, Updates, coroutine steps, then end of frame (WaitForEndOfFrame, pending Destroys).</summary>
         public static void Frame()
         {
@@ -104,7 +107,11 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = go;
             go.components.Add(c);
-            if (go.placeholder) Placeholders.Fill(c, go);
+            if (go.placeholder)
+            {
+                Placeholders.Fill(c, go);
+                Prefab?.Invoke(c);
+            }
             if (c is MonoBehaviour mb)
             {
                 behaviours.Add(mb);

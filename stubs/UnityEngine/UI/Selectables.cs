@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -78,7 +79,9 @@ namespace UnityEngine.UI
         public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 
-    public class Dropdown : Selectable
+    // A click opens the option list: a ScrollRect child "DropdownList" with a button "Item<i>" per option; picking one sets
+    // value and closes the list.
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         public class OptionData
         {
@@ -87,5 +90,19 @@ namespace UnityEngine.UI
 
         public List<OptionData> options = new List<OptionData>();
         public int value;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            var list = new GameObject("DropdownList", typeof(ScrollRect));
+            list.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                int index = i;
+                var item = new GameObject("Item" + i, typeof(Button), typeof(Text));
+                item.transform.SetParent(list.transform, false);
+                item.GetComponent<Text>().text = options[i].text;
+                item.GetComponent<Button>().onClick.AddListener(() => { value = index; Destroy(list); });
+            }
+        }
     }
 }

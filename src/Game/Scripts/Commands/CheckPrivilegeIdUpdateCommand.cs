@@ -10,7 +10,7 @@ namespace Assets.Game.Scripts.Commands
 {
 	/// <summary>
 	/// Handles the "$SUPL" push sent when an admin changes a user's privilege level: the known
-	/// user gets the new PrivilegeId, so the admin buttons and list icons follow it.
+	/// user gets the new PrivilegeId, which the admin buttons and list icons read when next shown.
 	/// </summary>
 	internal class CheckPrivilegeIdUpdateCommand : Command
 	{

@@ -1,6 +1,7 @@
 using Assets.Core.AdService.Services.Interfaces;
 using Assets.Core.AnalyticsService.Adapters;
 using Assets.Core.AnalyticsService.Services.Interfaces;
+using Assets.Core.InternetStatusService.Services.Interfaces;
 using Assets.Core.LazyLoadingService.Services.Interfaces;
 using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
@@ -34,6 +35,8 @@ namespace Assets.Game.Scripts.Commands
 		public IAnalyticsService AnalyticsService { get; set; }
 		[Inject]
 		public ILazyLoadingService LazyLoadingService { get; set; }
+		[Inject]
+		public IInternetStatusService InternetStatusService { get; set; }
 
 		public override void Execute()
 		{
@@ -75,6 +78,7 @@ namespace Assets.Game.Scripts.Commands
 			// The loading view is locked before the splash appears during startup.
 			ViewManagerService.Lock<LoadingView>();
 			ViewManagerService.Create<SplashView>();
+			InternetStatusService.InitService();
 
 			// The authentication result is ignored; startup does not wait for it.
 			Social.localUser.Authenticate((bool status) => { });

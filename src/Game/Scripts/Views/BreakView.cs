@@ -106,10 +106,11 @@ namespace Assets.Game.Scripts.Views
                 return;
             }
 
-            // With no user the view is destroyed, yet execution continues below with a null User.
+            // With no user the view is destroyed.
             if (View.User == null)
             {
                 OnPauseGame(false);
+                return;
             }
 
             View.DetailsText.text = LocalizationService._("{0}\nMola Hakkını Kullanıyor...", UserHelper.ScreenName(View.User));

@@ -701,8 +701,13 @@ namespace Assets.Game.Scripts.Views
 
         void OnSmartFoxUserExitRoom(Sfs2X.Entities.Room room, Sfs2X.Entities.User user, BaseEvent e)
         {
-            // The local user leaving any room closes this screen. For other users only the info is
-            // refreshed and the starting countdown is dropped.
+            // Only this table counts: the local user leaving it closes this screen. For other users
+            // only the info is refreshed and the starting countdown is dropped.
+            if (room != View.Room)
+            {
+                return;
+            }
+
             if (SmartFoxService.IsItMe(user))
             {
                 if (View != null)
@@ -920,10 +925,10 @@ namespace Assets.Game.Scripts.Views
                 // The count is cleared only through Reset or IngameCleanAutoPlayCount, so timeouts
                 // add up across turns until something clears it.
                 _autoPlayCount++;
-                // The count is checked after the increment, so the first three timeouts play
-                // automatically and the fourth leaves the game. The alert passes 3 as both the
+                // The count is checked after the increment, so the first two timeouts play
+                // automatically and the third leaves the game. The alert passes 3 as both the
                 // plural selector and the {0} argument, to match that limit.
-                if (_autoPlayCount > 3)
+                if (_autoPlayCount >= 3)
                 {
                     RoomService.LeaveGame(View.Room);
 

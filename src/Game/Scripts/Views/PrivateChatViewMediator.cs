@@ -418,8 +418,8 @@ namespace Assets.Game.Scripts.Views
         private void OnUserBlocked(string id, int type)
         {
             if (id != _activeUser) return;
-            // A type of 1 means blocked, so the button offers to unblock.
-            View.BlockButtonText.text = type == 1
+            // A type of 1 or 3 (both ways) means blocked by the local user, so the button offers to unblock.
+            View.BlockButtonText.text = type == 1 || type == 3
                 ? LocalizationService._("Engeli Aç")
                 : LocalizationService._("Engelle");
         }

@@ -84,7 +84,7 @@ namespace Assets.Game.Scripts.Views
 
         /// <summary>
         /// Listeners are attached before anything else so that events raised during setup are not
-        /// missed. Each one is detached in OnRemove, except the join-error listener.
+        /// missed. Each one is detached in OnRemove.
         /// </summary>
         public override void OnRegister()
         {
@@ -150,6 +150,9 @@ namespace Assets.Game.Scripts.Views
                 bottomButtonsContainer.pivot = bottomButtonsContainer.anchorMin = bottomButtonsContainer.anchorMax = Vector2.one;
                 bottomButtonsContainer.anchoredPosition = new Vector2(0, 85);
             }
+
+            // The first show places the user list as every later show does.
+            OnEnabled();
         }
 
         private void OnAdminButtonClicked()
@@ -173,8 +176,8 @@ namespace Assets.Game.Scripts.Views
         }
 
         /// <summary>
-        /// Runs when the screen is shown again. It re-parents the shared user list view into this
-        /// screen's container and resets the radio position.
+        /// Runs each time the screen is shown (OnRegister runs it for the first show). It opens the
+        /// shared user list view in this screen's container and resets the radio position.
         /// </summary>
         public override void OnEnabled()
         {
@@ -359,11 +362,11 @@ namespace Assets.Game.Scripts.Views
         /// <summary>
         /// This is a two-step activation. The first click opens the overlay and slides the messages
         /// in. A second click, while both the overlay and the button are active, raises the input
-        /// and attaches a native edit box.
+        /// and attaches a native edit box. In the browser build the first click does that at once.
         /// </summary>
         private void OnChatActivateButtonClicked()
         {
-            var isWebGl = false;
+            var isWebGl = Application.platform == RuntimePlatform.WebGLPlayer;
 
             if (isWebGl || View.ChatOverlay.gameObject.activeSelf && View.ChatActivateButton.gameObject.activeSelf)
             {
@@ -532,6 +535,7 @@ namespace Assets.Game.Scripts.Views
             SmartFoxUserEnterRoom.RemoveListener(OnSmartFoxUserEnterRoom);
             SmartFoxUserExitRoom.RemoveListener(OnSmartFoxUserExitRoom);
             SmartFoxPublicMessage.RemoveListener(OnSmartFoxPublicMessage);
+            SmartFoxRoomJoinError.RemoveListener(OnSmartFoxRoomJoinError);
             SystemMessageToChat.RemoveListener(OnSystemMessageToChat);
             SmartFoxRoomGroupUnsubscribe.RemoveListener(OnSmartFoxRoomGroupUnsubscribe);
             ViewResizedForWebGL.RemoveListener(OnViewResizedForWebGL);

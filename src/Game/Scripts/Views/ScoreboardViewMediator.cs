@@ -62,8 +62,8 @@ namespace Assets.Game.Scripts.Views
             View.CloseButton.onClick.AddListener(OnCloseButtonClicked);
             View.TotalScoreLabel.text = LocalizationService._("=SKOR=");
 
-            // Seats run from 1 to 4, while the name, picture and button arrays are 0-based; index
-            // is the seat minus one.
+            // Seats run from 1 to 4, while the per-seat arrays are 0-based; index is the seat minus
+            // one.
             for (var i = 1; i <= 4; i++)
             {
                 var index = (i - 1);
@@ -73,17 +73,15 @@ namespace Assets.Game.Scripts.Views
                 // smaller table shows only its own seats.
                 if (seat == null || i > RoomService.CurrentGame.MaxUsers)
                 {
-                    // UserContainer is indexed by the 1-based seat number, unlike the other
-                    // per-seat arrays.
-                    if (View.UserContainer[i] != null)
+                    if (View.UserContainer[index] != null)
                     {
-                        View.UserContainer[i].SetActive(false);
+                        View.UserContainer[index].SetActive(false);
                     }
 
                     continue;
                 }
 
-                View.UserContainer[i].SetActive(true);
+                View.UserContainer[index].SetActive(true);
 
                 var user = (User)null;
                 // A seat counts as a bot when the room variable "rl" holds an array that contains

@@ -40,6 +40,7 @@ namespace Assets.Game.Scripts.WebGL
 
         [Inject] public SystemMessageToChatSignal SystemMessageToChat { get; set; }
         [Inject] public ShowChatResultMessageSignal ShowChatResultMessage { get; set; }
+        [Inject] public OpenIngameChatPanelSignal OpenIngameChatPanel { get; set; }
 
         private float _lastSentTime;
         private bool _moveButtonDown;
@@ -53,6 +54,8 @@ namespace Assets.Game.Scripts.WebGL
         {
             SmartFoxPublicMessage.AddListener(OnSmartFoxPublicMessage);
             SystemMessageToChat.AddListener(OnSystemMessageToChat);
+            // The table chat's room chat button opens this window.
+            OpenIngameChatPanel.AddListener(OnOpenIngameChatPanel);
 
             // view events
             View.Input.onEndEdit.AddListener(OnEndEdit);
@@ -101,6 +104,11 @@ namespace Assets.Game.Scripts.WebGL
                     View.transform.localPosition = GetPositionOfMouse() - _mouseDiff;
                 }
             }
+        }
+
+        private void OnOpenIngameChatPanel()
+        {
+            View.gameObject.SetActive(true);
         }
 
         private void OnCloseButtonClicked()
@@ -227,12 +235,13 @@ namespace Assets.Game.Scripts.WebGL
         }
 
         /// <summary>
-        /// Unsubscribes the server and system signals; view listeners are not removed here.
+        /// Unsubscribes the server, system and open signals; view listeners are not removed here.
         /// </summary>
         public override void OnRemove()
         {
             SmartFoxPublicMessage.RemoveListener(OnSmartFoxPublicMessage);
             SystemMessageToChat.RemoveListener(OnSystemMessageToChat);
+            OpenIngameChatPanel.RemoveListener(OnOpenIngameChatPanel);
         }
     }
 }

@@ -76,13 +76,13 @@ namespace Assets.Game.Scripts.SmartFoxService.Services.Helpers {
         }
 
         /// <summary>
-        /// Counts every room variable whose name begins with "slot", so only filled seats carry
-        /// such a variable. Unlike the other helpers this does not accept a null room.
+        /// Counts the "slot" room variables that hold a user name: every seat carries its variable,
+        /// an empty one without a user. Unlike the other helpers this does not accept a null room.
         /// </summary>
         public static int TakenSeatCount(this Room room) {
             int value = 0;
             foreach (RoomVariable roomVariable in room.GetVariables()) {
-                if (roomVariable.Name.StartsWith("slot")) value++;
+                if (roomVariable.Name.StartsWith("slot") && !string.IsNullOrEmpty(roomVariable.GetSFSObjectValue().GetUtfString("userName"))) value++;
             }
             return value;
         }
