@@ -82,6 +82,8 @@ namespace Player
                 Object.DestroyImmediate(t.ChatPanel.gameObject);
                 t.ChatPanel = t.ChatPanelView.GetComponent<RectTransform>();
             }
+            // The lobby carousel's drag blocker lies over it, not among its salon cards.
+            if (c is Assets.Game.Scripts.Views.HomeViews.LobbyContainerView lobby) lobby.Disabler.transform.SetParent(lobby.transform.parent, false);
             // The salon's and the table's "Özel Sohbet" button (only its text is a field).
             if (c is Assets.Game.Scripts.Views.IngameView || c is Assets.Game.Scripts.Views.RoomView)
                 new GameObject("PrivateChatButton", typeof(Image), typeof(Button), typeof(Assets.Game.Scripts.Views.PrivateChatViews.PrivateChatButtonView)).transform.SetParent(c.transform, false);

@@ -5,7 +5,6 @@ using System.Linq;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
-using Assets.Game.Scripts.Views;
 using Assets.Game.Scripts.Views.RoomViews;
 using Player;
 using Sfs2X.Core;
@@ -15,6 +14,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Views = Assets.Game.Scripts.Views;
 
 namespace Pisti.Tests
 {
@@ -63,8 +63,8 @@ namespace Pisti.Tests
             var salon = Scene.Find("RoomView").GetComponent<RectTransform>();
             Assert.Equal(new Vector3(0.7f, 0.7f, 1), salon.localScale);
             Assert.Equal((new Vector2(-196, -130), new Vector2(196, 130)), (salon.offsetMin, salon.offsetMax));
-            play.Until(() => reported.OfType<RoomView>().Any());
-            Assert.Contains(reported, v => v is HomeView);
+            play.Until(() => reported.OfType<Views.RoomView>().Any());
+            Assert.Contains(reported, v => v is Views.HomeView);
             // The salon's user list keeps its size, in the salon's container.
             Assert.Equal(Vector3.one, Scene.Find("RoomView/UserListContainer/RoomUserListView").transform.localScale);
             Assert.DoesNotContain(reported, v => v is RoomUserListView);
@@ -94,7 +94,7 @@ namespace Pisti.Tests
             Assert.Null(Scene.Find(top + "/SendButton"));
             play.Click(Bar + "FriendsButton");
             Assert.Null(Scene.Find(Bar + "Top25Scroller"));
-            Assert.Equal("ali", play.Text(friend + "/NameText"));
+            play.Until(() => play.Text(friend + "/NameText") == "ali");
             play.Click(friend + "/SendButton");
             play.Until(() => play.Text("HomeView/PointsText") == "99000");
             lock (play.Server.Zone) Assert.Equal(201000, play.Server.Zone.UserRecords["ali"].GetInt("point"));
@@ -120,7 +120,9 @@ namespace Pisti.Tests
             using var play = new Play(webgl: true);
             Table(play);
             var ali = new Peer(play, "ali");
-            ali.Join(play.Get<IRoomService>().CurrentGame.Name, play);
+            var spectate = Params("roomId", play.Get<IRoomService>().CurrentGame.Name);
+            spectate.PutBool("isSpectator", true);
+            ali.Send("$JR", spectate);
 
             play.Until(() => play.Text(Side + "SpectatorContainer/UserPrefab(Clone)/UsernameText") == "ali");
             Assert.Equal("asd", play.Text(Side + "UserContainer/UserPrefab(Clone)/UsernameText"));
