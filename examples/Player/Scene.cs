@@ -84,6 +84,29 @@ namespace Player
             }
             // The lobby carousel's drag blocker lies over it, not among its salon cards.
             if (c is Assets.Game.Scripts.Views.HomeViews.LobbyContainerView lobby) lobby.Disabler.transform.SetParent(lobby.transform.parent, false);
+            // The home's top right buttons carry their views.
+            if (c is Assets.Game.Scripts.Views.HomeView home)
+            {
+                home.FortuneWheelButton.gameObject.AddComponent<Assets.Game.Scripts.Views.FortuneWheelViews.FortuneWheelButtonView>();
+                home.RewardedVideoButton.gameObject.AddComponent<Assets.Game.Scripts.Views.RewardedVideoViews.RewardedVideoButtonView>();
+            }
+            // The colour picker's buttons, one palette for the nick and the text colours, in button order.
+            if (c is Assets.Game.Scripts.Views.SettingsView settings)
+            {
+                foreach (var buttons in new[] { settings.NickColorButtons, settings.TextColorButtons })
+                    for (int i = 0; i < buttons.Length; i++) buttons[i].Value = Palette[i % Palette.Length];
+                Under(settings.ColorPickerContainer.gameObject, settings.NickColorButtons.Concat(settings.TextColorButtons)
+                    .Append<Component>(settings.NickColorSelectIndicator).Append(settings.TextColorSelectIndicator).ToArray());
+            }
+            // Controls that their container shows or hides sit in it.
+            if (c is Assets.Game.Scripts.Views.FortuneWheelView wheel)
+                Under(wheel.ExtraRollContainer.gameObject, wheel.YesButton, wheel.NoButton, wheel.ExtraRollYesButtonText, wheel.ExtraRollNoButtonText,
+                    wheel.ExtraRollTitleText, wheel.ExtraRollDescriptionText);
+            if (c is Assets.Game.Scripts.Views.PurchaseView purchase)
+                Under(purchase.VIPFeaturesContainer, purchase.VIPFeaturesCloseButton, purchase.ChipShieldText, purchase.LimitlessRoomsText,
+                    purchase.VisibilityText, purchase.ColorsText, purchase.ChatText, purchase.AlertsText);
+            if (c is Assets.Game.Scripts.Views.RoomView closing) Under(closing.WebGLCloseContainer, closing.WebGLCloseButton);
+            if (c is Assets.Game.Scripts.Views.RoomViews.RoomUserListItemView row) Under(row.GameContainer, row.GameNumberText);
             // The salon's and the table's "Özel Sohbet" button (only its text is a field).
             if (c is Assets.Game.Scripts.Views.IngameView || c is Assets.Game.Scripts.Views.RoomView)
                 new GameObject("PrivateChatButton", typeof(Image), typeof(Button), typeof(Assets.Game.Scripts.Views.PrivateChatViews.PrivateChatButtonView)).transform.SetParent(c.transform, false);
@@ -105,6 +128,8 @@ namespace Player
                 admin.TabPrivilege.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminPrivilegeView>();
                 admin.TabRoom.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminRoomView>();
                 admin.TabMarquee.AddComponent<Assets.Game.Scripts.Views.AdminViews.AdminMarqueeView>();
+                // The tabs are hidden until the panel shows the one chosen.
+                foreach (var tab in new[] { admin.TabBan, admin.TabIPBan, admin.TabUser, admin.TabPrivilege, admin.TabRoom, admin.TabMarquee }) tab.SetActive(false);
             }
             string[] minutes = { "60", "1440", "4320", "10080", "43200", "59999940" };
             if (c is Assets.Game.Scripts.Views.AdminViews.AdminBanView ban)
@@ -151,6 +176,10 @@ namespace Player
             Toggles(form.TimeToggleGroup, "0", "15");
             Toggles(form.ScoreToggleGroup, "101", "151");
         }
+
+        // The colour picker's palette: black, red, green, blue, orange, purple, teal, olive, magenta, maroon, navy, grey, azure.
+        static readonly Color[] Palette = new[] { (0, 0, 0), (1, 0, 0), (0, .5f, 0), (0, 0, 1), (1, .5f, 0), (.5f, 0, .5f), (0, .5f, .5f),
+            (.5f, .5f, 0), (1, 0, 1), (.5f, 0, 0), (0, 0, .5f), (.5f, .5f, .5f), (0, .5f, 1) }.Select(v => new Color(v.Item1, v.Item2, v.Item3)).ToArray();
 
         // A section's controls sit in its container, which the mediator shows or hides.
         static void Under(GameObject container, params Component[] parts)
@@ -258,6 +287,7 @@ namespace Player
             if (text != null) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
             if (Get<InputField>(go) != null) sb.Append(" [input]");
             if (Get<Toggle>(go) is Toggle toggle) sb.Append(toggle.isOn ? " [on]" : " [off]");
+            if (Get<UISwitcher>(go) is UISwitcher switcher) sb.Append(switcher.Checked ? " [on]" : " [off]");
             if (Get<Button>(go) is Button button) sb.Append(button.interactable ? " [button]" : " [button, not interactable]");
             else if (go.GetComponents<MonoBehaviour>().Any(h => h is IPointerClickHandler || h is IPointerDownHandler || h is IPointerUpHandler)) sb.Append(" [pointer]");
             sb.AppendLine();

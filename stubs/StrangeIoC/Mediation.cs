@@ -96,7 +96,8 @@ namespace Assets.StrangeIoC.scripts.strange.extensions.mediation.impl
 
         public IMediationBinding Bind<T>() => _bindings[typeof(T)] = new MediationBinding();
 
-        /// <summary>Injects the view; adds its bound mediator, injects it (the view under its own type) and calls OnRegister.</summary>
+        /// <summary>Injects the view; adds its bound mediator, injects it (the view under its own type) and calls OnRegister, then OnEnabled
+        /// when the view is active and enabled: its OnEnable came before the mediator was there, so the mediator hears its first show.</summary>
         internal void Mediate(View view)
         {
             _injectionBinder.Inject(view);
@@ -106,6 +107,7 @@ namespace Assets.StrangeIoC.scripts.strange.extensions.mediation.impl
             view.mediators.Add(mediator);
             mediator.registered = true;
             mediator.OnRegister();
+            if (view.enabled && view.gameObject.activeInHierarchy) mediator.OnEnabled();
         }
     }
 }

@@ -65,8 +65,8 @@ namespace Pisti.Tests
             EnterSalon(play, "op");
 
             play.Click("RoomView/AdminButton");
-            play.Until(() => Scene.Find("AdminView/TabIPBan") == null);
-            Assert.NotNull(Scene.Find(Ban + "BanButton"));
+            play.Until(() => Scene.Find(Ban + "BanButton") != null);
+            Assert.Null(Scene.Find("AdminView/TabIPBan"));
             Assert.Null(Scene.Find("AdminView/TabButtonPrivilege"));
             Assert.Null(Scene.Find("AdminView/TabButtonMarquee"));
             play.Click("AdminView/TabButtonUser");
@@ -107,7 +107,7 @@ namespace Pisti.Tests
             var ali = new Peer(play, "ali");
             EnterSalon(play, "admin");
             OpenAdmin(play, "IPBan");
-            Assert.False(Scene.Find(IPBan + "BanButton").GetComponent<Button>().interactable);
+            play.Until(() => !Scene.Find(IPBan + "BanButton").GetComponent<Button>().interactable);
 
             play.Type(IPBan + "SearchInputField", "ali");
             play.Click(IPBan + "ListButton");

@@ -2,7 +2,6 @@ using Assets.Core.AdService.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views.FortuneWheelViews;
-using Assets.Game.Scripts.Views.SettingsViews;
 using Assets.UIExtensions;
 using Crosstales.Radio;
 using Player;
@@ -63,7 +62,7 @@ namespace Pisti.Tests
 
             Spin(play);
             play.Until(() => Scene.Find("FortuneWheelView/ExtraRollContainer") != null);
-            play.Click("FortuneWheelView/YesButton");
+            play.Click("FortuneWheelView/ExtraRollContainer/YesButton");
             Spin(play);
 
             play.Until(() => Scene.Find("FortuneWheelView") == null);
@@ -157,12 +156,16 @@ namespace Pisti.Tests
             play.Server.Zone.GrantVip("asd", 7);
             play.Until(() => play.Get<ISmartFoxService>().Me.IsVIP());
             play.Click("SettingsView/ColorsButton");
-            // The colour the prefab gives this button.
-            Find<SettingsColorButtonView>("SettingsView/NickColorButtons[3]").Value = new Color(1, 0, 1);
-            play.Click("SettingsView/NickColorButtons[3]");
+            // The fourth colour of the scene's palette, blue.
+            play.Click("SettingsView/ColorPickerContainer/NickColorButtons[3]");
             play.Click("SettingsView/BackButton");
+            play.Until(() => Saved(play).GetUtfString("nickColor") == "#0000FF");
 
-            play.Until(() => Saved(play).GetUtfString("nickColor") == "#FF00FF");
+            play.Click("HomeView/LobbyContainer/Caylakzade(Clone)");
+            play.Click("RoomView/ChatActivateButton");
+            play.Click("RoomView/ChatActivateButton");
+            play.Type("RoomView/ChatInput", "renkli");
+            play.Until(() => play.Text("RoomView/ChatScroller/content/ChatItemPrefab(Clone)") == "<color=#0000FFFF>asd</color>: <color=#000000FF>renkli</color>");
         }
 
         [Fact]
@@ -171,9 +174,9 @@ namespace Pisti.Tests
             using var play = Home();
             play.Click("HomeView/HelpButton");
 
-            play.Until(() => play.Text("HowToView/TitleText") == "_GAME_TITLE_");
-            Assert.Equal("_HOW_TO_", play.Text("HowToView/Scroller/content/PrefabTextItem(Clone)"));
-            Assert.Equal(1, Scene.Find("HowToView/DotsContainer").transform.childCount);
+            play.Until(() => play.Text("HowToView/TitleText") == "Pişti");
+            Assert.StartsWith("Pişti 52 kartlık", play.Text("HowToView/Scroller/content/PrefabTextItem(Clone)"));
+            Assert.Equal(5, Scene.Find("HowToView/DotsContainer").transform.childCount);
             play.Click("HowToView/BackButton");
             play.Until(() => Scene.Find("HowToView") == null);
         }

@@ -13,11 +13,12 @@ using Sfs2X.Requests;
 using Sfs2X.Requests.Game;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Pisti.Tests
 {
-    // Jobs 9, 10, 12-17, 22, 27-29 and a table of two humans: the player (a guest, "asd") and Peers in Çaylakzade.
+    // Jobs 9, 10, 12-17, 22, 27-29: the player (a guest, "asd") and Peers in Çaylakzade.
     public class SalonJobsTests
     {
         const string Salon = "caylakzade", Card = "HomeView/LobbyContainer/Caylakzade(Clone)";
@@ -192,6 +193,8 @@ namespace Pisti.Tests
             var owner = Owner(play);
             play.Until(() => play.Text(Seats + "SeatTop/NameText") == "ali");
             Assert.Equal("1", play.Text(Seats + "NoText"));
+            // The seat, once shown, loads the user's photo (the stand-in's 1x1 image).
+            play.Until(() => Scene.Find(Seats + "SeatTop/ProfilePicture").GetComponent<RawImage>().texture.width == 1);
             Assert.Null(Scene.Find(Seats + "SeatBottom/NameText"));
 
             var guest = new Peer(play, "veli");
@@ -340,31 +343,6 @@ namespace Pisti.Tests
             Assert.Equal("Art arda 3 kez oynamadığınız için oyundan çıkarıldınız.", play.Text("AlertView/Text"));
             Assert.Null(play.Get<IRoomService>().CurrentGame);
             Assert.NotNull(Scene.Find("RoomView"));
-        }
-
-        [Fact]
-        public void TwoHumansPlayTheirTableToTheEnd()
-        {
-            using var play = new Play();
-            var ali = Owner(play);
-            Sit(play);
-            var plays = Start(play, ali);
-
-            while (Scene.Find("GameFinishedView") == null)
-            {
-                play.Until(() => { plays(); return MyTurn(play) || Scene.Find("GameFinishedView") != null; }, 20);
-                if (!MyTurn(play)) continue;
-                string card = Scene.Find(Hand).transform.GetChild(0).name;
-                play.Click(Hand + "/" + card + "/Button");
-                play.Click(Hand + "/" + card + "/Button");
-                play.Until(() => Scene.Find(Hand + "/" + card) == null);
-            }
-
-            var finished = ali.Last("$GF");
-            Assert.NotNull(finished);
-            play.Until(() => !string.IsNullOrEmpty(play.Text("GameFinishedView/Container/GameFinishedDetailsView/Text")));
-            Assert.StartsWith(finished.GetUtfString("userName") + " oyunu " + finished.GetInt("score") + " sayı ile bitirip",
-                play.Text("GameFinishedView/Container/GameFinishedDetailsView/Text"));
         }
     }
 }

@@ -149,7 +149,8 @@ namespace Pisti.Tests
             const string lines = "IngameView/ChatPanelView/GameChatScroller/content/ChatItemPrefab(Clone)";
             play.Type("IngameView/ChatPanelView/ChatInputField", "masaya selam");
             play.Until(() => play.Text(lines + "#2") != null);
-            Room table = ali.Client.JoinedRooms.First(r => r.IsGame);
+            play.Until(() => ali.Table != null);
+            Room table = ali.Table;
             ali.Client.Send(new PublicMessageRequest("bu satır yirmi beş harften uzundur", null, table));
             play.Until(() => play.Text(lines + "#3") != null);
             Assert.Equal(new[] { "<color=#FFFFFF>Sistem</color>: <color=#666666>ali masaya girdi.</color>", "<color=#000000>asd</color>: <color=#000000>masaya selam</color>",
@@ -194,6 +195,15 @@ namespace Pisti.Tests
 
             play.Until(() => play.Text(Chat + "#2") == "ali: selam asd");
             Assert.Equal("asd: selam ali", play.Text(Chat));
+
+            // A partner who left the salon: the conversation opens with its lines, offline.
+            play.Click("PrivateChatView/CloseButton");
+            ali.Client.Send(new LeaveRoomRequest(ali.Client.GetRoomByName("caylakzade")));
+            play.Until(() => play.Get<ISmartFoxService>().Client.UserManager.GetUserByName("ali") == null);
+            play.Click("RoomView/PrivateChatButton");
+            play.Until(() => play.Text(Chat + "#2") == "ali: selam asd");
+            Assert.Equal("Bu kullanıcı şuan çevrimdışı.", play.Text("PrivateChatView/ChatInputField/placeholder"));
+            Assert.Empty(Host.Exceptions);
         }
 
         [Fact]

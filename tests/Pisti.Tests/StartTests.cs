@@ -1,6 +1,7 @@
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using GameServer;
 using Player;
+using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
@@ -57,8 +58,13 @@ namespace Pisti.Tests
         {
             using var play = new Play();
             lock (play.Server.Zone) play.Server.Zone.GetRoomByName("beyzade").Users.AddRange(new[] { new ZoneUser(), new ZoneUser() });
+            play.Until(() => Scene.Find("LoginView/GuestLoginButton") != null);
+            int lists = 0;
+            play.Get<ISmartFoxService>().Client.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => lists += (string)e.Params["cmd"] == "$GL" ? 1 : 0);
 
             play.LogInAsGuest();
+            // The login asks for the salons once, and the home's first show starts its refresh with a request.
+            play.Until(() => lists == 2);
 
             for (int i = 0; i < Zone.Salons.Length; i++)
             {

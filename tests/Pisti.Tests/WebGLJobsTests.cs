@@ -68,7 +68,8 @@ namespace Pisti.Tests
             // The salon's user list keeps its size, in the salon's container.
             Assert.Equal(Vector3.one, Scene.Find("RoomView/UserListContainer/RoomUserListView").transform.localScale);
             Assert.DoesNotContain(reported, v => v is RoomUserListView);
-            // The salon chat's input opens with the first click.
+            // The salon chat's input opens with the second click.
+            play.Click("RoomView/ChatActivateButton");
             play.Click("RoomView/ChatActivateButton");
             Assert.Equal("Mesajınızı giriniz...", play.Text("RoomView/ChatInput/placeholder"));
         }
@@ -133,6 +134,12 @@ namespace Pisti.Tests
             play.Until(() => ali.Events.Any(e => e.Type == SFSEvent.PUBLIC_MESSAGE && (string)e.Params["message"] == "hoş geldin"));
             play.Until(() => Lines(Side + "MessageArea/content").Last() == "<color=#000000FF>asd</color>: <color=#000000FF>hoş geldin</color>");
             Assert.Contains("<color=#009900FF>Sistem</color>: <color=#666666FF>ali masaya girdi.</color>", Lines(Side + "MessageArea/content"));
+
+            // The salon's user list sits in the table's container, which the list button opens and closes.
+            play.Click(Side + "RoomUserListButton");
+            play.Until(() => play.Text("IngameView/RoomUserListContainer/RoomUserListView/Scroller/content/ItemPrefab(Clone)/UsernameText") == "asd");
+            play.Click(Side + "RoomUserListButton");
+            Assert.Null(Scene.Find("IngameView/RoomUserListContainer"));
         }
 
         [Fact]

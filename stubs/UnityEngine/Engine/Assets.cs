@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's asset and device types: Sprite, Texture(2D), RenderTexture, AudioClip, AudioSource, Animator, Camera, Canvas, CanvasGroup.
+// Stand-in for UnityEngine's asset and device types: Sprite, TextAsset, Texture(2D), RenderTexture, AudioClip, AudioSource, Animator, Camera, Canvas, CanvasGroup.
 using System;
 
 namespace UnityEngine
@@ -7,6 +7,11 @@ namespace UnityEngine
     public enum RenderTextureFormat { ARGB32 }
 
     public class Sprite : Object { }
+
+    public class TextAsset : Object
+    {
+        public byte[] bytes;
+    }
     // A blank clip: no samples, so no length.
     public class AudioClip : Object
     {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -11,13 +12,21 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
 
-        // A GameObject is a blank placeholder object named after the last part of the path; other types are blank assets.
+        // A GameObject is a blank placeholder object named after the last part of the path; a TextAsset is read from the file of that
+        // name (any extension) in the Resources folder beside the program, or null; other types are blank assets.
         public static T Load<T>(string path) where T : Object
         {
             if (!loaded.TryGetValue((path, typeof(T)), out Object asset) || !asset)
             {
                 string name = path.Substring(path.LastIndexOf('/') + 1);
-                if (typeof(T) == typeof(GameObject))
+                if (typeof(T) == typeof(TextAsset))
+                {
+                    string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
+                    string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+                    if (file == null) return null;
+                    asset = new TextAsset { name = name, bytes = File.ReadAllBytes(file) };
+                }
+                else if (typeof(T) == typeof(GameObject))
                 {
                     var go = new GameObject(name) { placeholder = true, asset = true };
                     Host.Refresh(go);
@@ -35,7 +44,7 @@ namespace UnityEngine
     // Fills the empty serialized fields of components added to placeholder objects, and copies them for Instantiate.
     internal static class Placeholders
     {
-        // Covers the per-seat arrays (four seats, one of them indexed 1..4) and a suit's thirteen card sprites.
+        // Covers the per-seat arrays (four seats) and a suit's thirteen card sprites.
         internal const int ArraySize = 13;
         static int depth;
 

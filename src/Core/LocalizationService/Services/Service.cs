@@ -1,16 +1,17 @@
+using System.IO;
 using UnityEngine;
 using NGettext;
 using Assets.Core.LocalizationService.Services.Interfaces;
 
 namespace Assets.Core.LocalizationService.Services {
     /// <summary>
-    /// Translates through a gettext catalog. No translation is shipped, so the catalog is empty:
-    /// each text comes back as written (in Turkish), formatted with its arguments, and the plural
-    /// form is picked by n.
+    /// Translates through the Turkish gettext catalog (Resources/tr.mo). It holds only the texts
+    /// the code asks for by key; every other text comes back as written (in Turkish), formatted
+    /// with its arguments, and the plural form is picked by n.
     /// </summary>
     internal class Service : ILocalizationService {
 
-        private Catalog _catalog = new Catalog();
+        private Catalog _catalog = new Catalog(new MemoryStream(Resources.Load<TextAsset>("tr.mo").bytes));
 
         public Service() {}
 

@@ -40,8 +40,8 @@ namespace Assets.Game.Scripts.Views
 
         [Header("Top Right Buttons")]
         public RectTransform TopRightButtons;
-        public FortuneWheelViews.FortuneWheelButtonView FortuneWheelButton;
-        public RewardedVideoViews.RewardedVideoButtonView RewardedVideoButton;
+        public Button FortuneWheelButton;
+        public Button RewardedVideoButton;
 
         [Header("Lobbies")]
         public LobbyContainerView LobbyContainer;

@@ -150,9 +150,6 @@ namespace Assets.Game.Scripts.Views
                 bottomButtonsContainer.pivot = bottomButtonsContainer.anchorMin = bottomButtonsContainer.anchorMax = Vector2.one;
                 bottomButtonsContainer.anchoredPosition = new Vector2(0, 85);
             }
-
-            // The first show places the user list as every later show does.
-            OnEnabled();
         }
 
         private void OnAdminButtonClicked()
@@ -176,8 +173,8 @@ namespace Assets.Game.Scripts.Views
         }
 
         /// <summary>
-        /// Runs each time the screen is shown (OnRegister runs it for the first show). It opens the
-        /// shared user list view in this screen's container and resets the radio position.
+        /// Runs when the screen is shown again. It re-parents the shared user list view into this
+        /// screen's container and resets the radio position.
         /// </summary>
         public override void OnEnabled()
         {
@@ -362,11 +359,11 @@ namespace Assets.Game.Scripts.Views
         /// <summary>
         /// This is a two-step activation. The first click opens the overlay and slides the messages
         /// in. A second click, while both the overlay and the button are active, raises the input
-        /// and attaches a native edit box. In the browser build the first click does that at once.
+        /// and attaches a native edit box.
         /// </summary>
         private void OnChatActivateButtonClicked()
         {
-            var isWebGl = Application.platform == RuntimePlatform.WebGLPlayer;
+            var isWebGl = false;
 
             if (isWebGl || View.ChatOverlay.gameObject.activeSelf && View.ChatActivateButton.gameObject.activeSelf)
             {

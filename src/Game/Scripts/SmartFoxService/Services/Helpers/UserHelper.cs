@@ -24,7 +24,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services.Helpers {
         private const string BLOCKED = "blocked";
 
         public static string ScreenName(this User user) {
-            var variable = user.GetVariable(SCREEN_NAME);
+            var variable = user?.GetVariable(SCREEN_NAME);
             return variable == null ? null : variable.GetStringValue();
         }
 
