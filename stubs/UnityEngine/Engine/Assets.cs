@@ -44,8 +44,8 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        public byte[] EncodeToJPG() => Images.EncodeJpeg(this);
-        public byte[] EncodeToPNG() => Images.EncodePng(this);
+        public byte[] EncodeToJPG() => Images.Encode(this, SkiaSharp.SKEncodedImageFormat.Jpeg);
+        public byte[] EncodeToPNG() => Images.Encode(this, SkiaSharp.SKEncodedImageFormat.Png);
     }
 
     public class RenderTexture : Texture

@@ -52,11 +52,10 @@ namespace UnityEngine
         public Dictionary<string, string> responseHeaders => isDone ? _headers : new Dictionary<string, string>();
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 
-        // Takes the image's size; bytes that are no image give Unity's 8x8 "missing" texture.
+        // Takes the image's size and pixels; bytes that are no image give Unity's 8x8 "missing" texture.
         public void LoadImageIntoTexture(Texture2D tex)
         {
-            if (Images.ReadSize(bytes, out int w, out int h)) tex.Resize(w, h);
-            else tex.Resize(8, 8);
+            if (!Images.Decode(bytes, tex)) tex.Resize(8, 8);
         }
 
         object IEnumerator.Current => null;
