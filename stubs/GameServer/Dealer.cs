@@ -4,10 +4,10 @@
 //   four more to each seat whenever the hands are empty; seat 1 plays first, then 2, 3, 4; the game ends when the deck
 //   and the hands are empty (the target score "gs" is only shown by the client); the next deal or the result comes 2 s
 //   after the last card, once the clients have shown it (the client queues a deal that comes with it before that card);
-// - a card of the table's top rank, or a Jack, takes the pile; taking a lone card is a pişti; the cards left on the
-//   table at the end go to the seat that took last;
-// - points: a pişti 10, each Jack and Ace 1, 2♣ 2, 10♦ 3, most cards 3 (none on a tie); seats 1/3 and 2/4 score
-//   together; $GST answers the game's one hand: {"h": [{"1": seats 1/3, "2": seats 2/4}]};
+// - a card of the table's top rank, or a Jack, takes the pile; taking a lone card with one of its rank is a pişti;
+//   the cards left on the table at the end go to the seat that took last;
+// - points: a pişti 10 (a Jack on a lone Jack 20), each Jack and Ace 1, 2♣ 2, 10♦ 3, most cards 3 (none on a tie);
+//   seats 1/3 and 2/4 score together; $GST answers the game's one hand: {"h": [{"1": seats 1/3, "2": seats 2/4}]};
 // - the side with more points wins: each human of the losing side pays the stake (setting "point") and each human of
 //   the winning side gets it (and one more "wonGames"); a tie names both sides and moves nothing; every human seated
 //   at the end gets one more "playedGames";
@@ -100,9 +100,9 @@ namespace GameServer
             t.Moves++;
             var side = (slot - 1) % 2;
             var sweep = t.Pile.Count > 0 && (Rank(card) == Rank(t.Pile[t.Pile.Count - 1]) || Rank(card) == 11);
-            var pisti = sweep && t.Pile.Count == 1;
+            var pisti = t.Pile.Count == 1 && Rank(card) == Rank(t.Pile[0]);
             t.Pile.Add(card);
-            if (pisti) t.Score[side] += 10;
+            if (pisti) t.Score[side] += Rank(card) == 11 ? 20 : 10;
             if (sweep)
             {
                 Collect(t, side);

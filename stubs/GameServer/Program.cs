@@ -20,7 +20,7 @@ namespace GameServer
             var server = new Server();
             port = server.Start(port, root, operatorName);
             Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + "/ (config.json, websocket); Ctrl+C stops it.");
-            // Console lines: "sm TEXT" / "sm chat TEXT" push a system message, "vip NAME DAYS", "tm NAME TEXT" (Zone.RunConsoleLine).
+            // Console lines: "sm TEXT" / "sm chat TEXT" push a system message, "games NAME N" sets played games, "tm NAME TEXT" (Zone.RunConsoleLine).
             // Not in a background job (started with &): the shell would stop the whole server for using its terminal.
             if (Console.IsInputRedirected || OperatingSystem.IsWindows() || tcgetpgrp(0) == getpgrp())
                 new Thread(() =>

@@ -53,7 +53,8 @@ namespace GameServer
             Send(user, "$VS", reply);
         }
 
-        // Makes the user VIP for the given days more (console "vip NAME DAYS"); it ends at the first login after that.
+        // Makes the user VIP for the given days more (a test's own call: VIP is bought, and the store answers unpaid);
+        // it ends at the first login after that.
         public void GrantVip(string name, int days)
         {
             lock (this)
@@ -63,6 +64,17 @@ namespace GameServer
                 account.VipUntil = (account.VipUntil > DateTime.UtcNow ? account.VipUntil : DateTime.UtcNow).AddDays(days);
                 var variables = new SFSObject();
                 variables.PutBool("isVIP", true);
+                SetRecordVariables(name, variables);
+            }
+        }
+
+        // Sets the user's played games (console "games NAME N"); from 30 on, the chat takes a non-VIP's lines.
+        public void SetPlayedGames(string name, int games)
+        {
+            lock (this)
+            {
+                var variables = new SFSObject();
+                variables.PutInt("playedGames", games);
                 SetRecordVariables(name, variables);
             }
         }
@@ -208,15 +220,15 @@ namespace GameServer
             }
         }
 
-        // A line typed on the stand-in's console: "sm TEXT", "sm chat TEXT", "vip NAME DAYS", "tm NAME TEXT".
+        // A line typed on the stand-in's console: "sm TEXT", "sm chat TEXT", "games NAME N", "tm NAME TEXT".
         public void RunConsoleLine(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length > 2 && words[0] == "sm" && words[1] == "chat") SystemMessage(words[2], "chat");
             else if (words.Length > 1 && words[0] == "sm") SystemMessage(line.Trim().Substring(3));
-            else if (words.Length == 3 && words[0] == "vip" && int.TryParse(words[2], out var days)) GrantVip(words[1], days);
+            else if (words.Length == 3 && words[0] == "games" && int.TryParse(words[2], out var games)) SetPlayedGames(words[1], games);
             else if (words.Length == 3 && words[0] == "tm") PostTopMessage(words[1], words[2]);
-            else Console.Error.WriteLine("GameServer: console lines are: sm TEXT | sm chat TEXT | vip NAME DAYS | tm NAME TEXT");
+            else Console.Error.WriteLine("GameServer: console lines are: sm TEXT | sm chat TEXT | games NAME N | tm NAME TEXT");
         }
     }
 }

@@ -449,14 +449,15 @@ namespace GameServer
             user.Session.User = null;
         }
 
-        // The invitees get the invitation with its parameters and "isSuccess" true.
+        // The invitees get the invitation with its parameters and "isSuccess" true, but none whose settings turn
+        // invitations off (the inviter gets no reply then, as for an invitation not answered).
         private void Invite(ZoneUser inviter, int[] invitees, int seconds, ISFSObject parameters)
         {
             parameters.PutBool("isSuccess", true);
             foreach (var id in invitees)
             {
                 var invitee = Users.Find(u => u.Id == id);
-                if (invitee == null) continue;
+                if (invitee == null || invitee.Variables.GetSFSObject("settings").GetInt("invitation") == 0) continue;
                 _invites[++_lastId] = new Invitation { Inviter = inviter, Invitee = invitee, Params = parameters, Expires = DateTime.UtcNow.AddSeconds(seconds) };
                 var message = Message("inv");
                 message.PutInt("ii", _lastId);

@@ -250,12 +250,12 @@ namespace Pisti.Tests
             using var play = new Play(root: "admin");
             var admin = new Peer(play, "admin");
             EnterSalon(play, "ali");
-            play.Server.Zone.GrantVip("ali", 30);
+            play.Server.Zone.SetPlayedGames("ali", 30);
             Assert.Null(Scene.Find("RoomView/AdminButton"));
             var me = play.Get<ISmartFoxService>();
 
             admin.Send("$US", Params(("userName", "ali"), ("type", 1)));
-            play.Until(() => me.Me.IsChatRoomSilenced() && me.Me.IsVIP());
+            play.Until(() => me.Me.IsChatRoomSilenced() && me.Me.PlayedGames() == 30);
             play.Click("RoomView/ChatActivateButton");
             play.Type("RoomView/ChatInput", "selam");
             play.Click("RoomView/ChatSendButton");

@@ -103,8 +103,8 @@ namespace Pisti.Tests
         public void AGameOfClickedCardsCapturesShowsTheHiddenCardsAPistiAndTheScoresEndsWithTheResultAndTheTableIsLeft()
         {
             using var play = Table();
-            // Table: 3♣ 6♠ 9♥ face down, K♦ up; the user: J♦ 5♥ 2♠ 4♣; the bot: 5♣ 8♦ 9♠ 10♥; then the rest in order.
-            int[] top = { Card(1, 3), Card(3, 6), Card(4, 9), Card(2, 13), Card(2, 11), Card(4, 5), Card(3, 2), Card(1, 4), Card(1, 5), Card(2, 8), Card(3, 9), Card(4, 10) };
+            // Table: 3♣ 6♠ 9♥ face down, K♦ up; the user: J♦ 5♥ J♠ J♥; the bot: 5♣ 8♦ J♣ 10♥; then the rest in order.
+            int[] top = { Card(1, 3), Card(3, 6), Card(4, 9), Card(2, 13), Card(2, 11), Card(4, 5), Card(3, 11), Card(4, 11), Card(1, 5), Card(2, 8), Card(1, 11), Card(4, 10) };
             lock (play.Server.Zone) play.Server.Zone.NextDeck = top.Concat(Enumerable.Range(1, 52).Except(top)).ToList();
             Bot(play);
             play.Click("GameStartingView/StartNowButton");
@@ -132,13 +132,19 @@ namespace Pisti.Tests
             Assert.Null(Scene.Find("ScoreboardView/UserContainer[2]"));
             play.Click("ScoreboardView/CloseButton");
 
+            // The J♠ takes the bot's lone 8♦, no pişti: its 1 point; the J♥ on the bot's lone J♣ is a pişti of 20 and 2 Jacks.
+            Throw(play, "Spades_11");
+            play.Until(() => play.Text("IngameView/PlayerBottom/HandCountPrefab(Clone)/Text") == "12");
+            Throw(play, "Hearts_11");
+            play.Until(() => play.Text("IngameView/PlayerBottom/HandCountPrefab(Clone)/Text") == "34");
+
             while (Scene.Find("GameFinishedView") == null)
             {
                 play.Until(() => MyTurn(play) || Scene.Find("GameFinishedView") != null, 20);
                 if (MyTurn(play)) Throw(play, Cards(Hand)[0]);
             }
             play.Until(() => !string.IsNullOrEmpty(play.Text("GameFinishedView/Container/GameFinishedDetailsView/Text")));
-            Assert.Equal("asd oyunu 21 sayı ile bitirip 400 chip kazanmıştır.", play.Text("GameFinishedView/Container/GameFinishedDetailsView/Text"));
+            Assert.Equal("asd oyunu 46 sayı ile bitirip 400 chip kazanmıştır.", play.Text("GameFinishedView/Container/GameFinishedDetailsView/Text"));
 
             play.Click("IngameView/QuitButton");
             play.Until(() => play.Text("HomeView/PointsText") == "100200");

@@ -263,6 +263,18 @@ namespace Pisti.Tests
             play.Until(() => play.Text("InviteRequestView/InfoText") == "Sizi 1 nolu masaya davet ediyor...");
             Assert.Equal("ali", play.Text("InviteRequestView/UsernameText"));
             play.Until(() => Scene.Find("InviteRequestView") == null);
+            // With invitations off in the saved settings, none comes.
+            void Invitations(int on)
+            {
+                play.Get<ISmartFoxService>().Settings.Invitation = on;
+                play.Get<ISmartFoxService>().SaveSettings();
+                play.Until(() => ali.Client.UserManager.GetUserByName("asd").GetVariable("settings").GetSFSObjectValue().GetInt("invitation") == on);
+            }
+            Invitations(0);
+            Invite(ali, 10);
+            play.Frames(1);
+            Assert.Null(Scene.Find("InviteRequestView"));
+            Invitations(1);
             Invite(ali, 10);
             play.Click("InviteRequestView/DeclineButton");
             play.Until(() => Scene.Find("InviteRequestView") == null);

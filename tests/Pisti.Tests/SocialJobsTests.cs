@@ -28,14 +28,14 @@ namespace Pisti.Tests
             return o;
         }
 
-        // Logs in as a VIP (chat needs VIP or 30 games), lets the peers go first into Çaylakzade, then enters it.
+        // Logs in with 30 played games (chat needs VIP or 30 games), lets the peers go first into Çaylakzade, then enters it.
         static Play Salon(params string[] peers)
         {
             var play = new Play();
             Home(play);
-            play.Server.Zone.GrantVip("asd", 30);
+            play.Server.Zone.SetPlayedGames("asd", 30);
             foreach (var name in peers) new Peer(play, name).Join("caylakzade", play);
-            play.Until(() => play.Get<ISmartFoxService>().Me.IsVIP());
+            play.Until(() => play.Get<ISmartFoxService>().Me.PlayedGames() == 30);
             play.Click("HomeView/LobbyContainer/Caylakzade(Clone)");
             play.Until(() => play.Text("RoomView/TitleText") == "Çaylakzade" && play.Peers.All(p => p.Client.UserManager.GetUserByName("asd") != null));
             return play;
@@ -287,6 +287,7 @@ namespace Pisti.Tests
                 new[] { "WinCount", "TotalGameCount", "SuccessAvarage", "PotCount", "BiggestPot", "Level", "FriendCount" }.Select(t => play.Text("ProfileView/" + t + "Text")));
             Assert.Null(Scene.Find("ProfileView/VIPOwnInfo"));
             play.Click("ProfileView/CloseButton");
+            play.Server.Zone.GrantVip("asd", 30);
             Profile(play, "asd");
             play.Until(() => Scene.Find("ProfileView/VIPOwnInfo") != null);
             Assert.Matches(@"^VİP Üyelik Bitiş Tarihi: \d\d\.\d\d\.\d{4} \d\d:\d\d$", play.Text("ProfileView/VIPTimeLeftText"));
@@ -299,6 +300,7 @@ namespace Pisti.Tests
             using var play = Salon("ali");
             var ali = play.Peers[0];
             var friends = play.Get<IFriendsService>();
+            play.Server.Zone.GrantVip("asd", 30);
             Profile(play, "ali");
             play.Click("ProfileView/AddFriendButton");
             play.Until(() => play.Text("AlertView/Text") == "ali isimli kişiyi arkadaş olarak eklemek istediğinize emin misiniz?");

@@ -31,12 +31,12 @@ namespace Pisti.Tests
             return o;
         }
 
-        // Logs in as a VIP (chat needs VIP or 30 games) and enters Çaylakzade.
+        // Logs in with 30 played games (chat needs VIP or 30 games) and enters Çaylakzade.
         static void Salon(Play play)
         {
             play.LogInAsGuest();
-            play.Server.Zone.GrantVip("asd", 30);
-            play.Until(() => play.Get<ISmartFoxService>().Me.IsVIP());
+            play.Server.Zone.SetPlayedGames("asd", 30);
+            play.Until(() => play.Get<ISmartFoxService>().Me.PlayedGames() == 30);
             play.Click("HomeView/LobbyContainer/Caylakzade(Clone)");
             play.Until(() => play.Text("RoomView/TitleText") == "Çaylakzade");
         }
