@@ -90,9 +90,11 @@ namespace Player
                 home.FortuneWheelButton.gameObject.AddComponent<Assets.Game.Scripts.Views.FortuneWheelViews.FortuneWheelButtonView>();
                 home.RewardedVideoButton.gameObject.AddComponent<Assets.Game.Scripts.Views.RewardedVideoViews.RewardedVideoButtonView>();
             }
-            // The colour picker's buttons, one palette for the nick and the text colours, in button order.
+            // The colour picker, hidden until the colours button shows it; its buttons, one palette for the nick and the text colours,
+            // in button order.
             if (c is Assets.Game.Scripts.Views.SettingsView settings)
             {
+                settings.ColorPickerContainer.gameObject.SetActive(false);
                 foreach (var buttons in new[] { settings.NickColorButtons, settings.TextColorButtons })
                     for (int i = 0; i < buttons.Length; i++) buttons[i].Value = Palette[i % Palette.Length];
                 Under(settings.ColorPickerContainer.gameObject, settings.NickColorButtons.Concat(settings.TextColorButtons)
