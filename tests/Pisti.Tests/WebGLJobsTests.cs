@@ -132,7 +132,7 @@ namespace Pisti.Tests
             play.Click(Side + "SendButton");
 
             play.Until(() => ali.Events.Any(e => e.Type == SFSEvent.PUBLIC_MESSAGE && (string)e.Params["message"] == "hoş geldin"));
-            play.Until(() => Lines(Side + "MessageArea/content").Last() == "<color=#000000FF>asd</color>: <color=#000000FF>hoş geldin</color>");
+            play.Until(() => Lines(Side + "MessageArea/content").LastOrDefault() == "<color=#000000FF>asd</color>: <color=#000000FF>hoş geldin</color>");
             Assert.Contains("<color=#009900FF>Sistem</color>: <color=#666666FF>ali masaya girdi.</color>", Lines(Side + "MessageArea/content"));
 
             // The salon's user list sits in the table's container, which the list button opens and closes.
@@ -157,7 +157,7 @@ namespace Pisti.Tests
             play.Until(() => ali.Events.Any(e => e.Type == SFSEvent.PUBLIC_MESSAGE && (string)e.Params["message"] == "selam salon"));
             ali.Client.Send(new PublicMessageRequest("aleyküm selam", null, ali.Client.GetRoomByName("caylakzade")));
 
-            play.Until(() => Lines(Window + "MessageArea/content").Last() == "ali: aleyküm selam");
+            play.Until(() => Lines(Window + "MessageArea/content").LastOrDefault() == "ali: aleyküm selam");
             Assert.DoesNotContain(Lines(Side + "MessageArea/content"), l => l.Contains("selam"));
             play.Click(Window + "CloseButton");
             Assert.Null(Scene.Find(Window + "Input"));
