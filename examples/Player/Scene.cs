@@ -98,7 +98,8 @@ namespace Player
                 foreach (var buttons in new[] { settings.NickColorButtons, settings.TextColorButtons })
                     for (int i = 0; i < buttons.Length; i++) buttons[i].Value = Palette[i % Palette.Length];
                 Under(settings.ColorPickerContainer.gameObject, settings.NickColorButtons.Concat(settings.TextColorButtons)
-                    .Append<Component>(settings.NickColorSelectIndicator).Append(settings.TextColorSelectIndicator).ToArray());
+                    .Append<Component>(settings.NickColorSelectIndicator).Append(settings.TextColorSelectIndicator)
+                    .Append(settings.NickColorText).Append(settings.TextColorText).ToArray());
             }
             // Controls that their container shows or hides sit in it.
             if (c is Assets.Game.Scripts.Views.FortuneWheelView wheel)
@@ -107,6 +108,12 @@ namespace Player
             if (c is Assets.Game.Scripts.Views.PurchaseView purchase)
                 Under(purchase.VIPFeaturesContainer, purchase.VIPFeaturesCloseButton, purchase.ChipShieldText, purchase.LimitlessRoomsText,
                     purchase.VisibilityText, purchase.ColorsText, purchase.ChatText, purchase.AlertsText);
+            if (c is Assets.Game.Scripts.Views.ProfileView card)
+            {
+                Under(card.VIPInfo, card.VIPText);
+                Under(card.VIPOwnInfo, card.VIPTimeLeftText);
+                Under(card.ProfilePictureAlert.gameObject, card.ProfilePictureAlertText);
+            }
             if (c is Assets.Game.Scripts.Views.RoomView closing) Under(closing.WebGLCloseContainer, closing.WebGLCloseButton);
             if (c is Assets.Game.Scripts.Views.RoomViews.RoomUserListItemView row) Under(row.GameContainer, row.GameNumberText);
             // The salon's and the table's "Özel Sohbet" button (only its text is a field).

@@ -300,7 +300,7 @@ namespace Pisti.Tests
             play.Server.Zone.GrantVip("asd", 30);
             Profile(play, "asd");
             play.Until(() => Scene.Find("ProfileView/VIPOwnInfo") != null);
-            Assert.Matches(@"^VİP Üyelik Bitiş Tarihi: \d\d\.\d\d\.\d{4} \d\d:\d\d$", play.Text("ProfileView/VIPTimeLeftText"));
+            Assert.Matches(@"^VİP Üyelik Bitiş Tarihi: \d\d\.\d\d\.\d{4} \d\d:\d\d$", play.Text("ProfileView/VIPOwnInfo/VIPTimeLeftText"));
             Assert.False(Scene.Find("ProfileView/ChatButton").GetComponent<Button>().interactable);
         }
 

@@ -140,6 +140,19 @@ namespace Pisti.Tests
             play.Until(() => play.Text("IngameView/RoomUserListContainer/RoomUserListView/Scroller/content/ItemPrefab(Clone)/UsernameText") == "asd");
             play.Click(Side + "RoomUserListButton");
             Assert.Null(Scene.Find("IngameView/RoomUserListContainer"));
+
+            // At a second table the button still opens and closes the list, and back in the salon there is one list.
+            play.Click("IngameView/QuitButton");
+            play.Until(() => Scene.Find("IngameView") == null);
+            play.Click("RoomView/PlayNowButton");
+            play.Until(() => Scene.Find("IngameView") != null);
+            play.Click(Side + "RoomUserListButton");
+            play.Until(() => Scene.Find("IngameView/RoomUserListContainer/RoomUserListView") != null);
+            play.Click(Side + "RoomUserListButton");
+            Assert.Null(Scene.Find("IngameView/RoomUserListContainer"));
+            play.Click("IngameView/QuitButton");
+            play.Until(() => Scene.Find("RoomView/UserListContainer/RoomUserListView") != null);
+            Assert.Null(Scene.Find("RoomView/UserListContainer/RoomUserListView#2"));
         }
 
         [Fact]

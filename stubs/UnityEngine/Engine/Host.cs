@@ -215,10 +215,12 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        // The object's own components first, then the children it still has, its Transform last.
         static void DestroyTree(GameObject go)
         {
+            foreach (Component c in go.components.Skip(1).ToArray()) DestroyComponent(c);
             foreach (Transform child in go.transform) DestroyTree(child.gameObject);
-            foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+            DestroyComponent(go.transform);
             go.destroyed = true;
             objects.Remove(go);
         }
