@@ -39,6 +39,8 @@ namespace Pisti.Tests
             play.Until(() => play.Get<ISmartFoxService>().Me.PlayedGames() == 30);
             play.Click("HomeView/LobbyContainer/Caylakzade(Clone)");
             play.Until(() => play.Text("RoomView/TitleText") == "Çaylakzade");
+            // The salon's second resize pass (0.05 s) moves the user list home; a table opened before it would lose the list.
+            play.Frames(0.1);
         }
 
         // From the salon to a table of the player's own (quick play in an empty salon): the side panel shows.
