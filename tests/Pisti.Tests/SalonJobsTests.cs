@@ -174,6 +174,8 @@ namespace Pisti.Tests
             Owner(play);
             play.LogInAsGuest();
             play.Until(() => Scene.Find("HomeView/LobbyContainer").GetComponent<LobbyContainerView>().ActiveIndex > 0);
+            // A salon name not in the room list asks for nothing.
+            play.Get<IRoomService>().PlayNow("yenisalon");
 
             play.Click("HomeView/PlayNowButton");
 
@@ -189,6 +191,7 @@ namespace Pisti.Tests
         {
             using var play = new Play();
             EnterSalon(play);
+            play.Get<IRoomService>().CreateGame("yenisalon", new SFSObject());
 
             var owner = Owner(play);
             play.Until(() => play.Text(Seats + "SeatTop/NameText") == "ali");

@@ -130,7 +130,8 @@ namespace Pisti.Tests
             Assert.Same(room, breadcrumbs.Pop());
             Assert.True(home.gameObject.activeSelf);
             Assert.Same(home, breadcrumbs.GetLast());
-            Assert.Equal(new[] { 1, 2, 1 }, lengths);
+            Assert.True(breadcrumbs.Remove(home));
+            Assert.Equal(new[] { 1, 2, 1, 0 }, lengths);
         }
     }
 }

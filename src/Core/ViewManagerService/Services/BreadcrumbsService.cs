@@ -91,6 +91,7 @@ namespace Assets.Core.ViewManagerService.Services {
         public bool Remove(MonoBehaviour view) {
             if (GetLast() == view) {
                 Pop(view);
+                return true;
 
             } else if (_list.Remove(view)) {
                 BreadcrumbsUpdated.Dispatch(Length);

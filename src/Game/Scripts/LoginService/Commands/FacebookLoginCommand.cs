@@ -94,16 +94,16 @@ namespace Assets.Game.Scripts.LoginService.Commands
 
 			yield return request;
 
-			// An empty response body counts as a failed sign-in, whatever the status.
-			if (string.IsNullOrEmpty(request.text))
+			// An error status or an empty response body counts as a failed sign-in.
+			if (!string.IsNullOrEmpty(request.error) || string.IsNullOrEmpty(request.text))
 			{
 				LoginResult.Dispatch(false, new LoginInfoVO());
 				Release();
 				yield break;
 			}
 
-			// The web response content is not read; any non-empty body leads to success with the
-			// user id.
+			// The content of a successful response is not read; any non-empty body leads to
+			// success with the user id.
 			Done(AccessToken.CurrentAccessToken.UserId);
 		}
 

@@ -165,8 +165,8 @@ namespace Assets.Game.Scripts.SmartFoxService.Services {
             SmartFoxRoomsUpdated.Dispatch(Rooms);
         }
         public RoomVO GetRoom(string name) {
-            // Returns null for unknown names. The PlayNow and CreateGame overloads that take a
-            // RoomVO dereference it without a check.
+            // Returns null for unknown names; the PlayNow and CreateGame overloads that take a
+            // RoomVO then do nothing.
             return _roomsMap.ContainsKey(name) ? _roomsMap[name] : null;
         }
         public void SubscribeRoom(string name) {
@@ -222,6 +222,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services {
             PlayNow(vo);
         }
         public void PlayNow(RoomVO vo) {
+            if (vo == null) return;
             var room = SmartFoxService.Client.GetRoomByName(vo.Name);
             // When not yet in the room group, the request is parked in JoinAndPlayInfo and a
             // subscription is sent instead. Whatever handles the join is expected to pick this up
@@ -260,6 +261,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services {
             CreateGame(vo, settings);
         }
         public void CreateGame(RoomVO vo, ISFSObject settings) {
+            if (vo == null) return;
             var room = SmartFoxService.Client.GetRoomByName(vo.Name);
             // Same deferral as PlayNow: the settings are kept in JoinAndPlayInfo until the
             // subscription succeeds.

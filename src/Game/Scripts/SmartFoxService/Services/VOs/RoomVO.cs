@@ -35,14 +35,13 @@ namespace Assets.Game.Scripts.SmartFoxService.Services.VOs
         }
 
         /// <summary>
-        /// If both rooms are "seriSalon" this returns -1 both ways, so that pair has no consistent
-        /// order.
+        /// Two "seriSalon" rooms compare as equal.
         /// </summary>
         public int CompareTo(RoomVO other)
         {
             if (Name == NAME_SERI_SALON)
             {
-                return -1;
+                return other.Name == NAME_SERI_SALON ? 0 : -1;
             }
 
             if (other.Name == NAME_SERI_SALON)
