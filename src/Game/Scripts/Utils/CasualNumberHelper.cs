@@ -27,7 +27,7 @@ namespace Assets.Game.Scripts.Utils
                         break;
                 }
             }
-            else
+            else if (number >= 0)
             {
                 switch (numberLength)
                 {

@@ -140,8 +140,8 @@ namespace Assets.Game.Scripts.IngameService.Models
 
 		public void Reset()
 		{
-			_currentCanak = 0;
-			LastCanak = RoomService != null && RoomService.CurrentGame != null ? GameRoomHelper.Canak(RoomService.CurrentGame) : 0;
+			_currentCanak = RoomService != null && RoomService.CurrentGame != null ? GameRoomHelper.Canak(RoomService.CurrentGame) : 0;
+			LastCanak = _currentCanak;
 			IsGameViewAdded = false;
 			OpenGameStartingView = false;
 			_previousSlot = -1;

@@ -135,6 +135,7 @@ namespace Assets.Game.Scripts.ProfilePictureService.Services
 
             if (!string.IsNullOrEmpty(request.error))
             {
+                UnityEngine.Object.Destroy(texture);
                 promise.ReportFail(new Exception(request.error + ": " + url));
                 _queueRunning = false;
                 RunQueue();

@@ -108,6 +108,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services
 
             // Only this single request per id is needed; its response is matched to waiters by the
             // userId it returns.
+            _loading.Add(id);
             ISFSObject data = SFSObject.NewInstance();
             data.PutUtfString("userName", id);
             SmartFoxService.Send(new ExtensionRequest(SmartFoxExtensionCommands.GetUserInfo, data), SmartFoxQueueType.NONE);

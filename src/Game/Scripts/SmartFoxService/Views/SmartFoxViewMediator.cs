@@ -15,6 +15,8 @@ namespace Assets.Game.Scripts.SmartFoxService.Views
 
         private Tween _tween;
 
+        private Tween _enableTween;
+
         [Inject] public SmartFoxView View { get; set; }
 
         [Inject] public ISmartFoxService SmartFoxService { get; set; }
@@ -48,7 +50,8 @@ namespace Assets.Game.Scripts.SmartFoxService.Views
         }
 
         /// <summary>
-        /// Kills the repeating keep-alive so it stops calling into a removed mediator.
+        /// Kills the repeating keep-alive and any pending re-enable so neither calls into a removed
+        /// mediator.
         /// </summary>
         public override void OnRemove()
         {
@@ -56,13 +59,17 @@ namespace Assets.Game.Scripts.SmartFoxService.Views
             {
                 _tween.Kill();
             }
+            if (_enableTween != null)
+            {
+                _enableTween.Kill();
+            }
         }
 
         public override void OnDisabled()
         {
             // Re-enables the view and its parent half a second after they are disabled, so the
             // connection keeps being processed.
-            DOVirtual.DelayedCall(0.5f, () =>
+            _enableTween = DOVirtual.DelayedCall(0.5f, () =>
             {
                 View.gameObject.SetActive(true);
                 View.transform.parent.gameObject.SetActive(true);
