@@ -423,6 +423,15 @@ namespace Pisti.Tests
             CloseAlert(play, "AlertView");
 
             play.Type("ReportView/MailInputField", "asd@example.com");
+            // With the support page down, the failure is told and the form stays for another try.
+            var config = play.Get<Assets.Game.Scripts.ConfigLoaderService.Services.Interfaces.IConfigLoaderService>().Config;
+            var rootPath = config.root_path;
+            config.root_path = "http://127.0.0.1:1/";
+            play.Click("ReportView/SendButton");
+            play.Until(() => play.Text("AlertView/Text") == "Teknik bir problem oluştu.\nLütfen tekrar deneyiniz.");
+            Assert.Null(Scene.Find("LoadingView"));
+            CloseAlert(play, "AlertView");
+            config.root_path = rootPath;
             play.Click("ReportView/SendButton");
             play.Until(() => play.Text("AlertView/Text") == "Mesajınız bize ulaşmıştır.\nTeşekkür ederiz.");
             var report = play.Server.Reports.Single();

@@ -191,9 +191,9 @@ namespace Assets.Game.Scripts.Views
                 return;
             }
 
-            // The loading view stays until OnReported removes it.
+            // The loading view stays until OnReported or OnReportFailed removes it.
             ViewManagerService.Get<LoadingView>(true);
-            ReportService.Report(screenshot, email, type, text).Then(OnReported);
+            ReportService.Report(screenshot, email, type, text).Then(OnReported).Fail(OnReportFailed);
         }
 
         private void ActivateNativeEditBox(bool status)
@@ -219,6 +219,31 @@ namespace Assets.Game.Scripts.Views
                         Text = LocalizationService._("KAPAT"),
                     }
                 },
+            });
+        }
+
+        /// <summary>
+        /// The form stays open with its input, so the user can send it again.
+        /// </summary>
+        private void OnReportFailed(System.Exception exception)
+        {
+            ViewManagerService.Destroy<LoadingView>();
+            ActivateNativeEditBox(false);
+            ShowAlert.Dispatch(new AlertVO
+            {
+                Text = LocalizationService._("Teknik bir problem oluştu.\nLütfen tekrar deneyiniz."),
+                Buttons = new[]
+                {
+                    new AlertButtonVO
+                    {
+                        Color = AlertButtonVO.AlertButtonColor.Red,
+                        Text = LocalizationService._("KAPAT"),
+                    }
+                },
+                OnComplete = (int index) =>
+                {
+                    ActivateNativeEditBox(true);
+                }
             });
         }
     }

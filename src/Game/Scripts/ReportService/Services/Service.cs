@@ -40,6 +40,12 @@ namespace Assets.Game.Scripts.ReportService.Services
             request.threadPriority = ThreadPriority.High;
             yield return request; // Wait until the download is done
 
+            if (!string.IsNullOrEmpty(request.error))
+            {
+                promise.ReportFail(new System.Exception(request.error + ": " + url));
+                yield break;
+            }
+
             headers = request.responseHeaders;
             var cookies = headers.ContainsKey("SetCookie") ? headers["SetCookie"] : headers.ContainsKey("SET-COOKIE") ? headers["SET-COOKIE"] : string.Empty;
             headers = new System.Collections.Generic.Dictionary<string, string>();
@@ -54,6 +60,12 @@ namespace Assets.Game.Scripts.ReportService.Services
             request = new WWW(ConfigLoaderService.Config.root_path + "php/support.php", form.data, headers);
             request.threadPriority = ThreadPriority.High;
             yield return request; // Wait until the download is done
+
+            if (!string.IsNullOrEmpty(request.error))
+            {
+                promise.ReportFail(new System.Exception(request.error + ": " + url));
+                yield break;
+            }
 
             promise.Dispatch();
         }
