@@ -30,6 +30,7 @@ namespace Assets.Game.Scripts.Views.AdminViews {
         public IProfileAdminService ProfileAdminService { get; set; }
 
         string _id;
+        string _username;
         IPromise<ISFSObject> _promise;
 
         public override void OnRegister() {
@@ -74,14 +75,14 @@ namespace Assets.Game.Scripts.Views.AdminViews {
                 Debug.Log(i);
                 Object.DestroyImmediate(View.Scroller.content.GetChild(i).gameObject);
             }
+            _username = username;
             _promise = AdminService.ListUsersWithSameIP(username);
             _promise.Then(OnUserListReceived);
         }
 
         void OnUserListReceived(ISFSObject obj) {
-            // Reads the search field when the reply arrives, so the label shows the field's
-            // current text, not necessarily the name that was searched.
-            View.DescriptionText.text = string.Format("\"{0}\" rumuzlu kullanıcının\nson görüldüğü IP adresi: {1}, Şuanda: {2}", View.SearchInputField.text, obj.GetUtfString("ip"), obj.GetBool("isOnline") ? "Çevrimiçi" : "Çevrimdışı");
+            // The label names the user that was searched, not the field's text at reply time.
+            View.DescriptionText.text = string.Format("\"{0}\" rumuzlu kullanıcının\nson görüldüğü IP adresi: {1}, Şuanda: {2}", _username, obj.GetUtfString("ip"), obj.GetBool("isOnline") ? "Çevrimiçi" : "Çevrimdışı");
             View.BanButton.interactable = View.UnBanButton.interactable = true;
             string[] adminList = obj.GetUtfStringArray("userList");
             foreach (string name in adminList) {

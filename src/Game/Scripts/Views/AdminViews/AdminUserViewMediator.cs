@@ -26,6 +26,7 @@ namespace Assets.Game.Scripts.Views.AdminViews
         public IAdminService AdminService { get; set; }
 
         private IPromise<ISFSObject> _promise;
+        private string _username;
 
         public override void OnRegister()
         {
@@ -85,6 +86,7 @@ namespace Assets.Game.Scripts.Views.AdminViews
                 _promise.RemoveAllListeners();
             }
 
+            _username = username;
             _promise = AdminService.GetUserDetails(username);
             _promise.Then(OnUserDetails);
         }
@@ -114,9 +116,8 @@ namespace Assets.Game.Scripts.Views.AdminViews
                 }
             }
 
-            // This reads the input field at reply time, so text edited after the click is shown
-            // with the earlier user's IP.
-            View.DescriptionText.text = $"\"{View.UsernameInputField.text}\" rumuzlu kullanıcının\nson görüldüğü IP adres: {obj.GetUtfString("ip")}, Şuanda: {(isOnline ? "Çevrimiçi" : "Çevrimdışı")}";
+            // The name is the one that was looked up, not the field's text at reply time.
+            View.DescriptionText.text = $"\"{_username}\" rumuzlu kullanıcının\nson görüldüğü IP adres: {obj.GetUtfString("ip")}, Şuanda: {(isOnline ? "Çevrimiçi" : "Çevrimdışı")}";
         }
     }
 }
