@@ -158,8 +158,9 @@ namespace Assets.Game.Scripts.Views.AdminViews {
                 });
                 return;
             }
-            // With exactly one match the picker is skipped and the confirmation opens directly.
-            if (userList.Size() == 1) {
+            // With exactly one match that has an id the picker is skipped and the confirmation
+            // opens directly.
+            if (userList.Size() == 1 && !string.IsNullOrEmpty(userList.GetSFSObject(0).GetUtfString("id"))) {
                 UserSelected(userList.GetSFSObject(0), ban, duration, reason);
                 return;
             }
