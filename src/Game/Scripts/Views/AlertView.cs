@@ -60,6 +60,7 @@ namespace Assets.Game.Scripts.Views
     internal class AlertViewMediator : Mediator
     {
         private Canvas _canvas;
+        private bool _closing;
 
         [Inject]
         public AlertView View { get; set; }
@@ -139,6 +140,13 @@ namespace Assets.Game.Scripts.Views
 
         private void OnButtonClicked(int index)
         {
+            // Only the first click closes the alert; later ones during the fade-out are ignored.
+            if (_closing)
+            {
+                return;
+            }
+            _closing = true;
+
             // Callbacks run only after the fade-out and after Destroy, so the handlers never see
             // the alert on screen.
             View.Animate(false, () =>
