@@ -63,6 +63,7 @@ namespace Assets.Game.Scripts.Views
 
         // Private local properties
         private Tweener _timer;
+        private Tween _startRequest;
 
         public override void OnRegister()
         {
@@ -80,7 +81,7 @@ namespace Assets.Game.Scripts.Views
 
             // After two seconds a seated non-owner also sends a start request, so the start does
             // not depend only on the owner.
-            DOVirtual.DelayedCall(2, () => {
+            _startRequest = DOVirtual.DelayedCall(2, () => {
                 if (!IngameModel.AmIOwner && !IngameModel.AmISpectator)
                 {
                     RoomService.StartGame(RoomService.CurrentGame);
@@ -200,14 +201,19 @@ namespace Assets.Game.Scripts.Views
         }
 
         /// <summary>
-        /// Stops the timer without its completion and detaches both signal listeners so no callback
-        /// reaches a removed view.
+        /// Stops the timer without its completion, drops a start request not yet sent and detaches
+        /// both signal listeners so no callback reaches a removed view.
         /// </summary>
         public override void OnRemove()
         {
             if (_timer != null)
             {
                 _timer.Kill(false);
+            }
+
+            if (_startRequest != null)
+            {
+                _startRequest.Kill();
             }
 
             SmartFoxRoomVariablesUpdate.RemoveListener(OnSmartFoxRoomVariablesUpdate);
