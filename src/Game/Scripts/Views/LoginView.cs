@@ -34,7 +34,7 @@ namespace Assets.Game.Scripts.Views
             pos = ButtonContainer.anchoredPosition;
             // Buttons start 800 units to the left and slide to their authored X after a 0.2 second
             // delay.
-            ButtonContainer.anchoredPosition = new Vector2(-800f, 0);
+            ButtonContainer.anchoredPosition = new Vector2(-800f, pos.y);
             ButtonContainer.DOAnchorPosX(pos.x, 0.5f)
                 .SetEase(Ease.OutBack)
                 .SetDelay(0.2f);
