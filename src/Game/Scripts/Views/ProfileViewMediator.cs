@@ -271,7 +271,11 @@ namespace Assets.Game.Scripts.Views
             View.gameObject.SetActive(true);
 
             // Every variable update triggers a fresh profile request; the earlier promise is
-            // replaced, not cancelled.
+            // detached and replaced.
+            if (_promise != null)
+            {
+                _promise.RemoveAllListeners();
+            }
             _promise = UserProfileService.Get(View.User).Then(OnProfileLoaded);
         }
 
@@ -410,6 +414,10 @@ namespace Assets.Game.Scripts.Views
                             // The profile is fetched again afterwards so the button label reflects
                             // the new friend state.
                             UserProfileService.AddFriend(View.User, !_vo.IsFriend);
+                            if (_promise != null)
+                            {
+                                _promise.RemoveAllListeners();
+                            }
                             _promise = UserProfileService.Get(View.User).Then(OnProfileLoaded);
                         }
                     },
