@@ -246,5 +246,11 @@ namespace Assets.Game.Scripts.Views
                 }
             });
         }
+
+        public override void OnRemove()
+        {
+            // The screenshot is made for this form only, so its texture goes with it.
+            Destroy(View.Screenshot.texture);
+        }
     }
 }
