@@ -157,6 +157,10 @@ namespace Pisti.Tests
                 "ali: bu satır yirmi beş harften uzundur" }, new[] { lines, lines + "#2", lines + "#3" }.Select(play.Text));
             Assert.Equal("bu satır yirmi beş harfte", play.Text("IngameView/PlayerTop/ChatBubbleText"));
             Assert.True(Scene.Find("IngameView/PlayerTop/ChatBubbleContainer").activeSelf);
+            // A colour field that holds no colour adds no colour tag; a colour still shows.
+            ali.Client.Send(new PublicMessageRequest("renkli", Params("nickColor", "mavi", "color", "#FF0000"), table));
+            play.Until(() => play.Text(lines + "#4") != null);
+            Assert.Equal("ali: <color=#FF0000>renkli</color>", play.Text(lines + "#4"));
 
             play.Click("IngameView/ChatPanelView/TabSwitcherButton");
             play.Frames(1.5);

@@ -496,6 +496,12 @@ namespace Assets.Game.Scripts.Views.IngameViews
                 scroller = View.RoomChatScroller;
             }
 
+            // Only a value that parses as a colour goes into a colour tag; any other value drops
+            // the tag.
+            Color parsed;
+            if (string.IsNullOrEmpty(nickColor) || !ColorUtility.TryParseHtmlString(nickColor, out parsed)) nickColor = string.Empty;
+            if (string.IsNullOrEmpty(textColor) || !ColorUtility.TryParseHtmlString(textColor, out parsed)) textColor = string.Empty;
+
             // Adding a space after each "<" stops user text from forming rich-text tags while
             // keeping it readable.
             string builder = !string.IsNullOrEmpty(nickColor) ? "<color=" + nickColor + ">" + user.Replace("<", "< ") + "</color>" : user.Replace("<", "< ");
