@@ -71,8 +71,9 @@ namespace Assets.Game.Scripts.Views.HomeViews
 
                     Vector3 worldPos = Camera.main.ScreenToWorldPoint(_position);
                     // Only presses inside this world-space vertical band start a drag, so taps
-                    // elsewhere on screen do not move the carousel.
-                    _mouseDown = worldPos.y < 3.6f && worldPos.y > -2f;
+                    // elsewhere on screen do not move the carousel; with no room yet there is
+                    // nothing to drag.
+                    _mouseDown = ActiveIndex != -1 && worldPos.y < 3.6f && worldPos.y > -2f;
                 }
             }
 
