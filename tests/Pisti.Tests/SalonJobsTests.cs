@@ -259,6 +259,7 @@ namespace Pisti.Tests
             EnterSalon(play);
             var ali = Owner(play);
             var can = Owner(play, "can");
+            var veli = Owner(play, "veli");
             void Invite(Peer peer, int seconds) => peer.Client.Send(new InviteUsersRequest(
                 new List<object> { peer.Client.UserManager.GetUserByName("asd") }, seconds, Params(("roomName", peer.Table.Name))));
 
@@ -283,7 +284,15 @@ namespace Pisti.Tests
             play.Until(() => Scene.Find("InviteRequestView") == null);
             play.Until(() => ali.Events.Any(e => e.Type == SFSEvent.INVITATION_REPLY && (int)e.Params["reply"] == (int)InvitationReply.REFUSE));
 
+            // Declined as its time runs out, with another queued: the next one shows and waits for its answer.
+            Invite(veli, 1);
+            play.Until(() => play.Text("InviteRequestView/UsernameText") == "veli");
             Invite(can, 10);
+            var bar = Scene.Find("InviteRequestView/TimerBarMask").GetComponent<RectTransform>();
+            play.Until(() => bar.sizeDelta.x > 0 && bar.sizeDelta.x < 100);
+            play.Click("InviteRequestView/DeclineButton");
+            play.Until(() => play.Text("InviteRequestView/UsernameText") == "can");
+            play.Frames(0.7);
             play.Click("InviteRequestView/AcceptButton");
             play.Until(() => play.Text("IngameView/PlayerTop/UsernameText") == "can");
             Assert.Equal("Masa2", play.Get<IRoomService>().CurrentGame.Name);

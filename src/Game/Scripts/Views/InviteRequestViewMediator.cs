@@ -97,6 +97,7 @@ namespace Assets.Game.Scripts.Views
                 // invite-blocked list, and the next invitation is shown after the fade-out.
                 RoomService.InviteReply(_current, InvitationReply.REFUSE, false);
                 RoomService.RemoveFromInviteBlocked(_current.Inviter);
+                _current = null;
                 View.GetComponent<CanvasGroup>().DOFade(0, 0.3f).OnComplete(RunQueue);
                
             });
@@ -104,6 +105,8 @@ namespace Assets.Game.Scripts.Views
 
         void OnAcceptButtonClicked()
         {
+            // An invitation already answered (the view is fading out) takes no second answer.
+            if (_current == null) return;
             RoomService.InviteReply(_current, InvitationReply.ACCEPT, true);
             // Accepting drops all other pending invitations and closes the view.
             View.Queue.Clear();
@@ -113,7 +116,11 @@ namespace Assets.Game.Scripts.Views
 
         void OnDeclineButtonClicked()
         {
+            if (_current == null) return;
+            // The answer timer stops, so it cannot answer the next invitation too.
+            if (_timer != null) _timer.Kill();
             RoomService.InviteReply(_current, InvitationReply.REFUSE, true);
+            _current = null;
             View.GetComponent<CanvasGroup>().DOFade(0, 0.3f).OnComplete(RunQueue);
             PlayAudio.Dispatch(Sounds.Instance.Click, 1);
         }
