@@ -4,6 +4,8 @@ using System.Linq;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views.HomeViews;
+using Assets.Game.Scripts.Views.IngameViews;
+using Assets.Game.Scripts.Views.RoomViews;
 using GameServer;
 using Player;
 using Sfs2X.Core;
@@ -198,8 +200,24 @@ namespace Pisti.Tests
             Assert.Null(Scene.Find(Seats + "SeatBottom/NameText"));
 
             var guest = new Peer(play, "veli");
+            guest.Join(Salon, play);
             guest.Send("$JR", Params(("roomId", "Masa1"), ("slotId", 2)));
             play.Until(() => play.Text(Seats + "SeatBottom/NameText") == "veli");
+            // Its photo shown, the seat is left and taken by another while the row is out of view: the new photo loads.
+            var photo = Scene.Find(Seats + "SeatBottom/ProfilePicture").GetComponent<RawImage>();
+            play.Until(() => photo.texture.width == 1 && guest.Table != null);
+            var former = photo.texture;
+            var row = Scene.Find(Seats.TrimEnd('/')).GetComponent<RoomListItemView>();
+            guest.Client.Send(new LeaveRoomRequest(guest.Table));
+            play.Until(() => Scene.Find(Seats + "SeatBottom/NameText") == null);
+            row.gameObject.SetActive(false);
+            guest = new Peer(play, "can");
+            guest.Join(Salon, play);
+            guest.Send("$JR", Params(("roomId", "Masa1"), ("slotId", 2)));
+            play.Until(() => row.SeatBottom.NameText.text == "can");
+            play.Frames(0.2);
+            row.gameObject.SetActive(true);
+            play.Until(() => photo.texture.width == 1 && photo.texture != former);
 
             owner.Client.Send(new LeaveRoomRequest(owner.Table));
             guest.Client.Send(new LeaveRoomRequest(guest.Table));

@@ -58,6 +58,8 @@ namespace Assets.Game.Scripts.Views.RoomViews
             if (View.Seat == null) return;
 
             _user = null;
+            // The loaded photo may be a former occupant's; it is loaded again when next needed.
+            _texture = null;
             var standUp = false;
             if (View.Seat.UserId != null)
             {
@@ -124,13 +126,14 @@ namespace Assets.Game.Scripts.Views.RoomViews
         }
 
         /// <summary>
-        /// Called by the lazy loader; the photo is requested only on the first time the slot
-        /// becomes visible, later visibility changes just swap textures.
+        /// Called by the lazy loader; the photo is requested the first time the slot becomes
+        /// visible and again when it shows with no photo loaded (e.g. a user sat down while it was
+        /// hidden); other visibility changes just swap textures.
         /// </summary>
         public void OnLazyUIElement(bool visible, bool firstTime)
         {
             _visible = visible;
-            if (visible && firstTime) LoadProfileImage();
+            if (visible && (firstTime || _texture == null)) LoadProfileImage();
 
             View.ProfilePicture.texture = visible ? (_texture ?? _defaultPicture) : _defaultPicture;
         }
