@@ -345,12 +345,18 @@ namespace Pisti.Tests
             ali.Send("$JR", Params(("roomId", play.Get<IRoomService>().CurrentGame.Name), ("slotId", 2)));
             play.Until(() => play.Text("IngameView/PlayerTop/UsernameText") == "ali");
 
+            // The seat has no default picture: emptied, it hides the picture area; taken again, it shows it.
+            Scene.Find("IngameView/PlayerTop").GetComponent<IngamePlayerView>().DefaultPicture = null;
             play.Click("IngameView/RoomChatButton");
             play.Until(() => Scene.Find("IngameView/ChatPanelView/UserContainer/UserItemPrefab(Clone)/ActionButton") != null);
             play.Click("IngameView/ChatPanelView/UserContainer/UserItemPrefab(Clone)/ActionButton");
 
             play.Until(() => ali.Table == null && play.Text("IngameView/PlayerTop/UsernameText") == "");
             Assert.Equal("ali", ali.Last("$KUFG").GetUtfString("userName"));
+            Assert.Null(Scene.Find("IngameView/PlayerTop/ProfilePictureContainer"));
+            new Peer(play, "can").Send("$JR", Params(("roomId", play.Get<IRoomService>().CurrentGame.Name), ("slotId", 2)));
+            play.Until(() => play.Text("IngameView/PlayerTop/UsernameText") == "can");
+            Assert.NotNull(Scene.Find("IngameView/PlayerTop/ProfilePictureContainer"));
         }
 
         [Fact]

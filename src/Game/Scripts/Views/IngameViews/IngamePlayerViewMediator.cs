@@ -143,6 +143,9 @@ namespace Assets.Game.Scripts.Views.IngameViews
             this.View.InviteContainer.SetActive(false);
             this.View.PlayContainer.SetActive(false);
             this.View.UserInfoContainer.SetActive(false);
+            // Listeners on the previous load are dropped so a late result for an earlier user
+            // cannot overwrite this seat's picture.
+            if (_profilePicturePromise != null) _profilePicturePromise.RemoveAllListeners();
             
             if (View.IsBot || View.User != null)
             { // Has user
@@ -157,9 +160,6 @@ namespace Assets.Game.Scripts.Views.IngameViews
                 {
                     // A gender-based default picture is shown until the loaded picture arrives.
                     this.View.ProfilePicture.texture = UserHelper.Gender(View.User).ToLower() == "f" ? View.DefaultPictureFemale : View.DefaultPicture;
-                    // Listeners on the previous load are dropped so a late result for an earlier
-                    // user cannot overwrite this seat's picture.
-                    if (_profilePicturePromise != null) _profilePicturePromise.RemoveAllListeners();
                     _profilePicturePromise = ProfilePictureService.Load(View.User).Then(delegate (Texture2D texture)
                     {
                         // The view may be destroyed before the picture finishes loading.
@@ -178,6 +178,8 @@ namespace Assets.Game.Scripts.Views.IngameViews
 
                 this.View.GetComponent<Button>().interactable = true;
                 this.View.UserInfoContainer.SetActive(true);
+                // An empty seat with no default picture hid the picture area; a user shows it again.
+                this.View.ProfilePictureContainer.SetActive(true);
             }
             else
             { // Empty spot
