@@ -276,6 +276,18 @@ namespace Pisti.Tests
             play.Click(row + "#2/Button");
             play.Until(() => play.Text("PrivateChatView/UsernameText") == "veli" && play.Text(Chat) == "veli: ben veli");
             Assert.Null(Scene.Find(row + "/ActiveBackground"));
+            // Dragged by its move button on a canvas scaled to half, the window follows the pointer.
+            var window = Scene.Find("PrivateChatView").transform;
+            window.parent.localScale = new Vector3(0.5f, 0.5f, 1f);
+            var from = (Vector2)window.position;
+            Input.mousePosition = new Vector3(300, 300);
+            Input.mouseButtonHeld = true;
+            Scene.Find("PrivateChatView/MoveButton").GetComponent<Assets.UIExtensions.UIPointerHandlers>().OnPointerDown(null);
+            Input.mousePosition = new Vector3(360, 240);
+            play.Frames(0.1);
+            Input.mouseButtonHeld = false;
+            Assert.True(Vector2.Distance(from + new Vector2(60, -60), window.position) < 0.01f, window.position.ToString());
+            window.parent.localScale = Vector3.one;
 
             play.Click(row + "#2/CloseButton");
             play.Until(() => play.Text("PrivateChatView/UsernameText") == "ali" && Scene.Find(row + "#2") == null);

@@ -575,7 +575,7 @@ namespace Assets.Game.Scripts.Views
         {
             // The offset between the pointer and the panel, so the panel keeps its grab point
             // while dragging.
-            _mouseDiff = GetPositionOfMouse() - (Vector2)View.GetComponent<RectTransform>().localPosition;
+            _mouseDiff = GetPositionOfMouse() - (Vector2)View.GetComponent<RectTransform>().position;
             _moveButtonDown = down;
         }
 
@@ -588,7 +588,7 @@ namespace Assets.Game.Scripts.Views
             _moveButtonDown = Input.GetMouseButton(0);
             if (_moveButtonDown)
             {
-                View.transform.localPosition = GetPositionOfMouse() - _mouseDiff;
+                View.transform.position = GetPositionOfMouse() - _mouseDiff;
             }
         }
 

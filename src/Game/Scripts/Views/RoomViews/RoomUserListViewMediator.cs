@@ -63,7 +63,7 @@ namespace Assets.Game.Scripts.Views.RoomViews
         Vector2 GetPositionOfMouse()
         {
             // Mouse position is converted into the parent's local space and then to world space
-            // before being compared with localPosition.
+            // before being compared with the panel's world position.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(View.transform.parent.GetComponent<RectTransform>(), Input.mousePosition, null, out var pos);
             pos = View.transform.parent.TransformPoint(pos);
             return pos;
@@ -73,7 +73,7 @@ namespace Assets.Game.Scripts.Views.RoomViews
             if (!View.Movable) return;
             // The offset between the pointer and the panel is captured on press so the panel does
             // not jump to the pointer while dragging.
-            _mouseDiff = GetPositionOfMouse() - (Vector2) View.GetComponent<RectTransform>().localPosition;
+            _mouseDiff = GetPositionOfMouse() - (Vector2) View.GetComponent<RectTransform>().position;
             _moveButtonDown = down;
         }
 
@@ -86,7 +86,7 @@ namespace Assets.Game.Scripts.Views.RoomViews
             _moveButtonDown = Input.GetMouseButton(0);
             if (_moveButtonDown)
             {
-                View.transform.localPosition = GetPositionOfMouse() - _mouseDiff;
+                View.transform.position = GetPositionOfMouse() - _mouseDiff;
             }
         }
 
