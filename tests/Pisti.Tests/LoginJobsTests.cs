@@ -1,3 +1,4 @@
+using System;
 using Assets.Game.Scripts.LoginService.Services.VOs;
 using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.Views.AlertViews;
@@ -66,7 +67,14 @@ namespace Pisti.Tests
             using var play = new Play();
             play.LogInAsGuest();
 
-            play.Server.Stop();
+            // Lost while a salon card's join waits: the card's 15 s timer goes with it and alerts nothing later.
+            DateTime tapped;
+            lock (play.Server.Zone)
+            {
+                play.Click("HomeView/LobbyContainer/Caylakzade(Clone)");
+                tapped = DateTime.Now;
+                play.Server.Stop();
+            }
             play.Until(() => Scene.Find("SplashView") != null);
             Assert.Null(Scene.Find("HomeView"));
             Assert.Null(Scene.Find("FortuneWheelView"));
@@ -77,6 +85,8 @@ namespace Pisti.Tests
             play.Server.Start(play.Port);
 
             play.Until(() => play.Text("HomeView/NameText") == "asd" && Scene.Find("AlertView(internet)") == null);
+            play.Frames(16 - (DateTime.Now - tapped).TotalSeconds);
+            Assert.Null(Scene.Find("AlertView"));
         }
 
         [Fact]

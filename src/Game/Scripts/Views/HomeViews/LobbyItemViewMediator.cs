@@ -156,6 +156,13 @@ namespace Assets.Game.Scripts.Views.HomeViews
         {
             SmartFoxRoomJoin.RemoveListener(OnSmartFoxRoomJoin);
             SmartFoxRoomsUpdated.RemoveListener(OnSmartFoxRoomsUpdated);
+            RoomSubscribeFailed.RemoveListener(OnRoomSubscribeFailed);
+            // A pending join timer dies with the card, so it cannot close a later loading view
+            // or show the room-full alert.
+            if (_routine != null)
+            {
+                RoutineRunnerService.StopCoroutine(_routine);
+            }
         }
     }
 }
