@@ -4,6 +4,8 @@ using System.Linq;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views.HomeViews;
+using Assets.Game.Scripts.Views.IngameViews;
+using Assets.Game.Scripts.Views.RoomViews;
 using GameServer;
 using Player;
 using Sfs2X.Core;
@@ -201,8 +203,24 @@ namespace Pisti.Tests
             Assert.Null(Scene.Find(Seats + "SeatBottom/NameText"));
 
             var guest = new Peer(play, "veli");
+            guest.Join(Salon, play);
             guest.Send("$JR", Params(("roomId", "Masa1"), ("slotId", 2)));
             play.Until(() => play.Text(Seats + "SeatBottom/NameText") == "veli");
+            // Its photo shown, the seat is left and taken by another while the row is out of view: the new photo loads.
+            var photo = Scene.Find(Seats + "SeatBottom/ProfilePicture").GetComponent<RawImage>();
+            play.Until(() => photo.texture.width == 1 && guest.Table != null);
+            var former = photo.texture;
+            var row = Scene.Find(Seats.TrimEnd('/')).GetComponent<RoomListItemView>();
+            guest.Client.Send(new LeaveRoomRequest(guest.Table));
+            play.Until(() => Scene.Find(Seats + "SeatBottom/NameText") == null);
+            row.gameObject.SetActive(false);
+            guest = new Peer(play, "can");
+            guest.Join(Salon, play);
+            guest.Send("$JR", Params(("roomId", "Masa1"), ("slotId", 2)));
+            play.Until(() => row.SeatBottom.NameText.text == "can");
+            play.Frames(0.2);
+            row.gameObject.SetActive(true);
+            play.Until(() => photo.texture.width == 1 && photo.texture != former);
 
             owner.Client.Send(new LeaveRoomRequest(owner.Table));
             guest.Client.Send(new LeaveRoomRequest(guest.Table));
@@ -262,6 +280,7 @@ namespace Pisti.Tests
             EnterSalon(play);
             var ali = Owner(play);
             var can = Owner(play, "can");
+            var veli = Owner(play, "veli");
             void Invite(Peer peer, int seconds) => peer.Client.Send(new InviteUsersRequest(
                 new List<object> { peer.Client.UserManager.GetUserByName("asd") }, seconds, Params(("roomName", peer.Table.Name))));
 
@@ -286,7 +305,15 @@ namespace Pisti.Tests
             play.Until(() => Scene.Find("InviteRequestView") == null);
             play.Until(() => ali.Events.Any(e => e.Type == SFSEvent.INVITATION_REPLY && (int)e.Params["reply"] == (int)InvitationReply.REFUSE));
 
+            // Declined as its time runs out, with another queued: the next one shows and waits for its answer.
+            Invite(veli, 1);
+            play.Until(() => play.Text("InviteRequestView/UsernameText") == "veli");
             Invite(can, 10);
+            var bar = Scene.Find("InviteRequestView/TimerBarMask").GetComponent<RectTransform>();
+            play.Until(() => bar.sizeDelta.x > 0 && bar.sizeDelta.x < 100);
+            play.Click("InviteRequestView/DeclineButton");
+            play.Until(() => play.Text("InviteRequestView/UsernameText") == "can");
+            play.Frames(0.7);
             play.Click("InviteRequestView/AcceptButton");
             play.Until(() => play.Text("IngameView/PlayerTop/UsernameText") == "can");
             Assert.Equal("Masa2", play.Get<IRoomService>().CurrentGame.Name);
@@ -321,12 +348,18 @@ namespace Pisti.Tests
             ali.Send("$JR", Params(("roomId", play.Get<IRoomService>().CurrentGame.Name), ("slotId", 2)));
             play.Until(() => play.Text("IngameView/PlayerTop/UsernameText") == "ali");
 
+            // The seat has no default picture: emptied, it hides the picture area; taken again, it shows it.
+            Scene.Find("IngameView/PlayerTop").GetComponent<IngamePlayerView>().DefaultPicture = null;
             play.Click("IngameView/RoomChatButton");
             play.Until(() => Scene.Find("IngameView/ChatPanelView/UserContainer/UserItemPrefab(Clone)/ActionButton") != null);
             play.Click("IngameView/ChatPanelView/UserContainer/UserItemPrefab(Clone)/ActionButton");
 
             play.Until(() => ali.Table == null && play.Text("IngameView/PlayerTop/UsernameText") == "");
             Assert.Equal("ali", ali.Last("$KUFG").GetUtfString("userName"));
+            Assert.Null(Scene.Find("IngameView/PlayerTop/ProfilePictureContainer"));
+            new Peer(play, "can").Send("$JR", Params(("roomId", play.Get<IRoomService>().CurrentGame.Name), ("slotId", 2)));
+            play.Until(() => play.Text("IngameView/PlayerTop/UsernameText") == "can");
+            Assert.NotNull(Scene.Find("IngameView/PlayerTop/ProfilePictureContainer"));
         }
 
         [Fact]
