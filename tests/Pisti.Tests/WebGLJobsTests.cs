@@ -6,12 +6,14 @@ using Assets.Game.Scripts.Signals;
 using Assets.Game.Scripts.SmartFoxService.Services.Helpers;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views.RoomViews;
+using Assets.UIExtensions;
 using Player;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Views = Assets.Game.Scripts.Views;
@@ -174,6 +176,18 @@ namespace Pisti.Tests
 
             play.Until(() => Lines(Window + "MessageArea/content").LastOrDefault() == "ali: aleyküm selam");
             Assert.DoesNotContain(Lines(Side + "MessageArea/content"), l => l.Contains("selam"));
+
+            // Dragged by its handle on a canvas scaled for the screen, the window keeps under the pointer.
+            Scene.Find("WebGLContainerView").transform.parent.localScale = new Vector3(0.5f, 0.5f, 1);
+            Transform window = Scene.Find(Window + "MoverButton").transform.parent;
+            Vector3 start = window.position;
+            Input.mousePosition = new Vector3(100, 100);
+            Input.mouseButtonHeld = true;
+            Scene.Find(Window + "MoverButton").GetComponent<UIPointerHandlers>().OnPointerDown(new PointerEventData());
+            Input.mousePosition = new Vector3(300, 200);
+            play.Frames(0.05);
+            Input.mouseButtonHeld = false;
+            Assert.Equal(start + new Vector3(200, 100), window.position);
             play.Click(Window + "CloseButton");
             Assert.Null(Scene.Find(Window + "Input"));
         }

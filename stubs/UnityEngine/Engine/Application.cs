@@ -42,11 +42,14 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
-    // No pointer or keyboard: nothing is ever pressed (the host clicks through the UI stand-ins instead).
+    // No keyboard, and no pointer unless a test sets one: the host clicks through the UI stand-ins instead.
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool GetMouseButton(int button) => false;
+        /// <summary>Settable by tests; the default is the screen's corner.</summary>
+        public static Vector3 mousePosition { get; set; }
+        /// <summary>Settable by tests: the left button is held.</summary>
+        public static bool mouseButtonHeld { get; set; }
+        public static bool GetMouseButton(int button) => button == 0 && mouseButtonHeld;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
         public static bool GetKeyDown(KeyCode key) => false;

@@ -60,7 +60,7 @@ namespace UnityEngine
                 if (!mb.destroyed) Send(mb, "OnApplicationQuit");
         }
 
-        /// <summary>Destroys every object and clears the engine's static state (time, resources, prefs, settings).</summary>
+        /// <summary>Destroys every object and clears the engine's static state (time, resources, prefs, settings, pointer).</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
@@ -75,6 +75,8 @@ namespace UnityEngine
             Application.Clear();
             Screen.width = 1080;
             Screen.height = 1920;
+            Input.mousePosition = Vector3.zero;
+            Input.mouseButtonHeld = false;
             Time.Clear();
         }
 

@@ -78,9 +78,8 @@ namespace Assets.Game.Scripts.WebGL
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
                 View.transform.parent.GetComponent<RectTransform>(),
                 Input.mousePosition, null, out SizeDelta);
-            // Pointer point in the parent's local space converted to world space; OnMoveButton and
-            // Update compare it with localPosition.
-            SizeDelta = View.transform.parent.TransformPoint(SizeDelta);
+            // Pointer point in the parent's local space, the space of the localPosition that
+            // OnMoveButton and Update compare it with.
             return (Vector2) SizeDelta;
         }
 
