@@ -150,6 +150,8 @@ namespace Pisti.Tests
             play.Until(() => play.Text("HomeView/PointsText") == "100200");
             Assert.Null(Scene.Find("IngameView"));
             Assert.Empty(Cards("Pisti"));
+            // The left table's view no longer hears the scoreboard's answer.
+            play.Get<ScoreboardFailedSignal>().Dispatch();
         }
     }
 }

@@ -115,7 +115,7 @@ namespace Assets.Pisti.Scripts.Views
         private bool _cardsDealed;
 
         private CardView _clickedCard; // item the user currently selected
-        private CardView _movingCard; // item the user is currently throwing or selected
+        private CardView _movingCard; // item the user is currently pressing
         private Vector2 _movingCardDiff = Vector2.zero; // pointer position differentation between card
 
         private bool _scoreboardRequested;
@@ -1438,6 +1438,12 @@ namespace Assets.Pisti.Scripts.Views
             // slot.
             if (type == CardViewPointerEventType.Enter || type == CardViewPointerEventType.Exit)
             {
+                // Table and deck cards have no hand slot to move to.
+                if (position == IngamePlayerPosition.None)
+                {
+                    return;
+                }
+
                 Vector2 additional = Vector2.zero;
                 if (!view.Clicked && type == CardViewPointerEventType.Enter)
                 {
@@ -1478,6 +1484,8 @@ namespace Assets.Pisti.Scripts.Views
                 {
                     Vector2 dis = this.CalculateCardPosition(position, view.GetComponent<RectTransform>().GetSiblingIndex()) + cardOffset;
                     dis = GetPositionOfMouse(position, view) - this._movingCardDiff - dis;
+                    // The next press, on this card too, takes its own pointer offset.
+                    this._movingCard = null;
 
                     // A drag counts as a throw only when the pointer moved more than 60 units
                     // vertically from the card's raised resting spot; a shorter drag just re-lays
@@ -1608,12 +1616,15 @@ namespace Assets.Pisti.Scripts.Views
             }
 
             this.PistiModel.GameDetails = null;
+            this.ScoreboardReady.RemoveListener(this.DisableScoreboard);
+            this.ScoreboardFailed.RemoveListener(this.DisableScoreboard);
             this.DestroyGame.RemoveListener(this.OnDestroyGame);
             this.GameStarting.RemoveListener(this.OnGameStarting);
             this.GameStarted.RemoveListener(this.OnGameStarted);
             this.PauseGame.RemoveListener(this.OnPauseGame);
             this.GameFinishedReady.RemoveListener(this.OnGameFinishedReady);
             this.GameFinished.RemoveListener(this.OnGameFinished);
+            this.IngameAutoPlay.RemoveListener(this.OnIngameAutoPlay);
             this.SmartFoxUserExitRoom.RemoveListener(this.OnSmartFoxUserExitRoom);
             this.SmartFoxRoomVariablesUpdate.RemoveListener(this.OnSmartFoxRoomVariablesUpdate);
             this.PistiCardPlayed.RemoveListener(this.OnPistiCardPlayed);
