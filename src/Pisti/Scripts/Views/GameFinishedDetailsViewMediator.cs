@@ -43,8 +43,8 @@ namespace Assets.Pisti.Scripts.Views
                 : IngameModel.LastCanak;
             var score = View.Data.GetInt("score");
             // Chips equal the stake times the seat count. For example, 100 points at a 4-seat
-            // table gives 400.
-            var chips = RoomService.CurrentGame.Settings().Points *
+            // table gives 400. With no current game the stake is unknown and counts as 0.
+            var chips = (RoomService.CurrentGame != null ? RoomService.CurrentGame.Settings().Points : 0) *
                         (RoomService.CurrentGame != null ? RoomService.CurrentGame.MaxUsers : 2);
             // The pot win is shown when the "canak" flag is set, or when the score is exactly 0.
             var isCanak = View.Data.ContainsKey("canak") && View.Data.GetBool("canak");
@@ -69,9 +69,9 @@ namespace Assets.Pisti.Scripts.Views
             // Passing false keeps the local layout instead of preserving the world position.
             View.GetComponent<RectTransform>().SetParent(View.Container, false);
 
-            // Ordinal substring match, so any winner's name that contains the local player's
-            // screen name plays the win sound.
-            if (userName.IndexOf(SmartFoxService.Me.ScreenName(), StringComparison.Ordinal) > -1)
+            // The win sound plays when the local player's screen name is one of the winners'
+            // names.
+            if (Array.IndexOf(splits, SmartFoxService.Me.ScreenName()) > -1)
             {
                 PlayAudio.Dispatch(Sounds.Instance.Win, 1.0f);
             }
