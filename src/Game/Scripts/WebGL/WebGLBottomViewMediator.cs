@@ -71,6 +71,12 @@ namespace Assets.Game.Scripts.WebGL
             OnTop25ButtonClicked();
         }
 
+        public override void OnRemove()
+        {
+            SmartFoxLeaderboardUpdated.RemoveListener(OnSmartFoxLeaderboardUpdated);
+            SmartFoxFriendsUpdated.RemoveListener(OnSmartFoxFriendsUpdated);
+        }
+
         #endregion
 
         #region Event Handlers

@@ -269,10 +269,10 @@ namespace Assets.Game.Scripts.WebGL
                 return;
 
             // Removes the leaving user's row before re-sorting, so UpdateUsers does not reposition
-            // a stale row.
+            // a stale row; at once, so it no longer counts as a spectator row there.
             if (_users.ContainsKey(user.Name))
             {
-                Destroy(_users[user.Name].gameObject);
+                DestroyImmediate(_users[user.Name].gameObject);
                 _users.Remove(user.Name);
             }
 
@@ -478,6 +478,15 @@ namespace Assets.Game.Scripts.WebGL
 
             });
 
+        }
+
+        public override void OnRemove()
+        {
+            SmartFoxPublicMessage.RemoveListener(OnSmartFoxPublicMessage);
+            SmartFoxRoomJoin.RemoveListener(OnSmartFoxRoomJoin);
+            SmartFoxUserEnterRoom.RemoveListener(OnSmartFoxUserEnterRoom);
+            SmartFoxUserExitRoom.RemoveListener(OnSmartFoxUserExitRoom);
+            SystemMessageToChat.RemoveListener(OnSystemMessageToChat);
         }
         
     }
