@@ -65,6 +65,12 @@ namespace Pisti.Tests
             Assert.Equal("Tekli", play.Text("Pisti/GameSettingsView/TypeText"));
             Assert.Equal("15", play.Text("Pisti/GameSettingsView/TimeText"));
             Assert.Equal("151", play.Text("Pisti/GameSettingsView/ScoreText"));
+
+            // Left at once, the table's view leaves nothing running behind it.
+            play.Click("IngameView/QuitButton");
+            play.Until(() => Scene.Find("Pisti/IngameView") == null);
+            play.Frames(1.5);
+            Assert.Empty(Host.Exceptions);
         }
 
         [Fact]

@@ -78,15 +78,16 @@ namespace Assets.Game.Scripts.WebGL
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
                 View.transform.parent.GetComponent<RectTransform>(),
                 Input.mousePosition, null, out SizeDelta);
-            // Pointer point in the parent's local space, the space of the localPosition that
-            // OnMoveButton and Update compare it with.
+            // Pointer point in the parent's local space converted to world space; OnMoveButton and
+            // Update compare it with the window's world position.
+            SizeDelta = View.transform.parent.TransformPoint(SizeDelta);
             return (Vector2) SizeDelta;
         }
 
         private void OnMoveButton(bool down)
         {
             _mouseDiff = GetPositionOfMouse() -
-                         (Vector2) View.GetComponent<RectTransform>().localPosition;
+                         (Vector2) View.GetComponent<RectTransform>().position;
             _moveButtonDown = down;
         }
 
@@ -100,7 +101,7 @@ namespace Assets.Game.Scripts.WebGL
                 _moveButtonDown = Input.GetMouseButton(0);
                 if (_moveButtonDown)
                 {
-                    View.transform.localPosition = GetPositionOfMouse() - _mouseDiff;
+                    View.transform.position = GetPositionOfMouse() - _mouseDiff;
                 }
             }
         }

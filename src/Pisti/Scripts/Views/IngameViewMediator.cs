@@ -123,6 +123,8 @@ namespace Assets.Pisti.Scripts.Views
 
         private bool _isHalfGame;
 
+        private Tween _disableScoreboardTween;
+
         private Queue<Action> _queue = new Queue<Action>();
         private bool _queueRunning;
         private Action _activeQueueAction;
@@ -205,7 +207,7 @@ namespace Assets.Pisti.Scripts.Views
             }
 
             // disable scoreboard just in case
-            DOVirtual.DelayedCall(1f, this.DisableScoreboard).SetLoops(10);
+            _disableScoreboardTween = DOVirtual.DelayedCall(1f, this.DisableScoreboard).SetLoops(10);
         }
 
         /// <summary>
@@ -1613,6 +1615,12 @@ namespace Assets.Pisti.Scripts.Views
                 // The indicators are parented under player indicators outside this view, so they
                 // are destroyed explicitly.
                 Destroy(kvp.Value.gameObject);
+            }
+
+            // The repeated scoreboard disabling stops with the view, whose indicators are gone.
+            if (_disableScoreboardTween != null)
+            {
+                _disableScoreboardTween.Kill();
             }
 
             this.PistiModel.GameDetails = null;
