@@ -84,8 +84,8 @@ namespace Assets.Game.Scripts.Views.AdminViews {
             // The label names the user that was searched, not the field's text at reply time.
             View.DescriptionText.text = string.Format("\"{0}\" rumuzlu kullanıcının\nson görüldüğü IP adresi: {1}, Şuanda: {2}", _username, obj.GetUtfString("ip"), obj.GetBool("isOnline") ? "Çevrimiçi" : "Çevrimdışı");
             View.BanButton.interactable = View.UnBanButton.interactable = true;
-            string[] adminList = obj.GetUtfStringArray("userList");
-            foreach (string name in adminList) {
+            string[] userNames = obj.GetUtfStringArray("userList");
+            foreach (string name in userNames) {
                 GameObject row = Object.Instantiate(View.ListItemPrefab);
                 row.GetComponent<TextMeshProUGUI>().text = name;
                 row.GetComponent<RectTransform>().SetParent(View.Scroller.content, false);

@@ -191,14 +191,14 @@ namespace Assets.Game.Scripts.Views.ProfileViews
 						Text = LocalizationService._("Evet"),
 						OnClicked = () =>
 						{
-							// When val is true, the request silences everything. When it is false,
+							// When silenceAll is true, the request silences everything. When it is false,
 							// it lifts the silence with None.
-							bool val = (UserHelper.IsChatAllSilenced(user) == false);
-							View.BlockAllChatSwitcher.Checked = val;
+							bool silenceAll = (UserHelper.IsChatAllSilenced(user) == false);
+							View.BlockAllChatSwitcher.Checked = silenceAll;
 							// This keeps the room switch locked exactly while all chat is
 							// silenced, matching the rule set in OnRegister.
-							View.BlockRoomChatSwitcher.Interactable = (val == false);
-							ProfileAdminService.Mute(user, val ? MuteType.Everywhere : MuteType.None);
+							View.BlockRoomChatSwitcher.Interactable = (silenceAll == false);
+							ProfileAdminService.Mute(user, silenceAll ? MuteType.Everywhere : MuteType.None);
 						}
 					},
 					new AlertButtonVO
