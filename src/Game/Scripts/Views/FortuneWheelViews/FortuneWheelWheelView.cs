@@ -68,14 +68,14 @@ namespace Assets.Game.Scripts.Views.FortuneWheelViews
             // Drags left-and-up are ignored; the wheel follows only right or downward movement.
             if (delta.x <= 0.0 && delta.y >= 0.0)
                 return;
-            var vector3 = transform.eulerAngles;
+            var angles = transform.eulerAngles;
             // Mainly horizontal drags rotate clockwise at half the pixel distance, e.g. 100 px
             // right gives -50 degrees.
             if (delta.x > 0.0 && Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
-                vector3.z = _startRotation.z + delta.x / 2f * -1f;
+                angles.z = _startRotation.z + delta.x / 2f * -1f;
             else
-                vector3.z = _startRotation.z + delta.y / 2f;
-            transform.rotation = Quaternion.Euler(vector3);
+                angles.z = _startRotation.z + delta.y / 2f;
+            transform.rotation = Quaternion.Euler(angles);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace Assets.Game.Scripts.Views.HomeViews
                 bool isLeft = move.x < 0f;
                 // Dragging a quarter of the screen width counts as a full step. For example, on a
                 // 1080 px screen a 135 px drag gives 0.5.
-                float normalized = Mathf.Clamp(Mathf.Abs(move.x / ((float)Screen.width / 4f)), 0f, 1f);
+                float normalized = Mathf.Clamp(Mathf.Abs(move.x / (Screen.width / 4f)), 0f, 1f);
 
                 Preview(isLeft, normalized);
 
