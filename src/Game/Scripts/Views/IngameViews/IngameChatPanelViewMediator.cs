@@ -474,10 +474,10 @@ namespace Assets.Game.Scripts.Views.IngameViews
 
             // Optional styling arrives in the event's "data" object; missing fields give empty
             // strings, which AddChatLine treats as no styling.
-            var color = e.Params["data"] as Sfs2X.Entities.Data.ISFSObject;
-            string nickColor = color != null ? color.GetUtfString("nickColor") : string.Empty;
-            string textColor = color != null ? color.GetUtfString("color") : string.Empty;
-            string fontType = color != null ? color.GetUtfString("fontType") : string.Empty;
+            var data = e.Params["data"] as Sfs2X.Entities.Data.ISFSObject;
+            string nickColor = data != null ? data.GetUtfString("nickColor") : string.Empty;
+            string textColor = data != null ? data.GetUtfString("color") : string.Empty;
+            string fontType = data != null ? data.GetUtfString("fontType") : string.Empty;
 
             AddChatLine(room, UserHelper.ScreenName(user), message, nickColor, textColor, fontType);
         }

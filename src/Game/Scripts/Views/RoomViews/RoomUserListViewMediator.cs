@@ -39,12 +39,12 @@ namespace Assets.Game.Scripts.Views.RoomViews
         [Inject]
         public SmartFoxUserExitRoomSignal SmartFoxUserExitRoom { get; set; }
 
+        bool _moveButtonDown = false;
+        Vector2 _mouseDiff = Vector2.zero;
         /// <summary>
         /// Rows are keyed by user name, which the enter and exit handlers rely on to find existing
         /// rows.
         /// </summary>
-        bool _moveButtonDown = false;
-        Vector2 _mouseDiff = Vector2.zero;
         Dictionary<string, RoomUserListItemView> _users = new Dictionary<string, RoomUserListItemView>();
 
         public override void OnRegister()
@@ -155,13 +155,13 @@ namespace Assets.Game.Scripts.Views.RoomViews
                 }
                 else
                 {
-                    var visible = false;
+                    var hidden = false;
                     var settings = new UserSettingsHelper(user);
                     // A user with settings whose Visible is not 1 is left out of the list; users
                     // without settings data are shown.
-                    if (settings.Data != null) visible = settings.Visible != 1;
+                    if (settings.Data != null) hidden = settings.Visible != 1;
 
-                    if (!visible)
+                    if (!hidden)
                     {
                         var item = Object.Instantiate(View.ItemPrefab);
                         item.transform.SetParent(View.Scroller.content, false);
