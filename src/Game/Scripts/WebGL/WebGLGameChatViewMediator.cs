@@ -327,8 +327,8 @@ namespace Assets.Game.Scripts.WebGL
             foreach (User user in userList)
             {
                 // Names containing "_R" never get a row.
-                var nameMir = user.Name.IndexOf("_R", StringComparison.Ordinal) > -1;
-                if (nameMir)
+                var isBot = user.Name.IndexOf("_R", StringComparison.Ordinal) > -1;
+                if (isBot)
                     continue;
 
                 RectTransform rUser = null;
@@ -462,8 +462,8 @@ namespace Assets.Game.Scripts.WebGL
             // destroyed, leaving 49 once the destroys take effect.
             if (target.content.childCount > 50)
             {
-                int whileValue = (int)target.content.childCount;
-                for (var i = whileValue - 50; i >= 0; i--)
+                int count = target.content.childCount;
+                for (var i = count - 50; i >= 0; i--)
                 {
                     Destroy(target.content.GetChild(i).gameObject);
                 }

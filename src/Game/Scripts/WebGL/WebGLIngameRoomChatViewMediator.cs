@@ -74,14 +74,14 @@ namespace Assets.Game.Scripts.WebGL
 
         private Vector2 GetPositionOfMouse()
         {
-            Vector2 SizeDelta;
+            Vector2 point;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
                 View.transform.parent.GetComponent<RectTransform>(),
-                Input.mousePosition, null, out SizeDelta);
+                Input.mousePosition, null, out point);
             // Pointer point in the parent's local space converted to world space; OnMoveButton and
             // Update compare it with the window's world position.
-            SizeDelta = View.transform.parent.TransformPoint(SizeDelta);
-            return (Vector2) SizeDelta;
+            point = View.transform.parent.TransformPoint(point);
+            return point;
         }
 
         private void OnMoveButton(bool down)
@@ -219,8 +219,8 @@ namespace Assets.Game.Scripts.WebGL
             // Same trim as the table chat: keeps roughly the newest 50 lines.
             if (target.content.childCount > 50)
             {
-                int whileValue = (int)target.content.childCount;
-                for (var i = whileValue - 50; i >= 0; i--)
+                int count = target.content.childCount;
+                for (var i = count - 50; i >= 0; i--)
                 {
                     Destroy(target.content.GetChild(i).gameObject);
                 }

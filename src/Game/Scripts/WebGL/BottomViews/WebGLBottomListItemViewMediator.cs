@@ -112,7 +112,7 @@ namespace Assets.Game.Scripts.WebGL.BottomViews
       catch (Exception) { }
 
       View.SendButton.interactable = false;
-      FriendsService.SendZL((string) View.Item.Id);
+      FriendsService.SendZL(View.Item.Id);
       PlayAudio.Dispatch(Sounds.Instance.Click, 1);
     }
   }
