@@ -209,7 +209,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services
 			if(Log || LogFull)
 				Debug.LogWarning("Trying to login SmartFox with: " + LoginService.Info.Id + ", " + ConfigLoaderService.Config.zone);
 
-			var request = new LoginRequest(LoginService.Info.Id, LoginService.Info.Password, ConfigLoaderService.Config.zone, (ISFSObject)parameters);
+			var request = new LoginRequest(LoginService.Info.Id, LoginService.Info.Password, ConfigLoaderService.Config.zone, parameters);
             Send(request, SmartFoxQueueType.IMMEDIATE);
 		}
 
@@ -356,17 +356,17 @@ namespace Assets.Game.Scripts.SmartFoxService.Services
 				return;
 			}
 
-			var key = string.Empty;
+			var keys = string.Empty;
 			var result = new List<string>();
 			foreach(string variable in changedVars)
 			{
-				key += variable + ",";
+				keys += variable + ",";
 				result.Add(variable);
 			}
-			key = key.Substring(0, key.Length - 1);
+			keys = keys.Substring(0, keys.Length - 1);
 
 			if(Log || LogFull)
-				Debug.LogWarning("OnUserVariablesUpdate: " + UserHelper.ScreenName(user) + ", keys:" + key);
+				Debug.LogWarning("OnUserVariablesUpdate: " + UserHelper.ScreenName(user) + ", keys:" + keys);
 
 			SmartFoxUserVariablesUpdate.Dispatch(user, result.ToArray(), e);
 		}
