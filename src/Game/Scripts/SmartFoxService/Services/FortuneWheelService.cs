@@ -194,10 +194,10 @@ namespace Assets.Game.Scripts.SmartFoxService.Services {
             long time = 0L;
             // Casting to int holds because the value is at most eight hours in milliseconds when
             // _time is non-negative.
-            int serverSeconds = (int)(EightHours - _time);
-            serverSeconds -= Mathf.FloorToInt(Time.time - _localTime) * 1000;
-            time = serverSeconds;
-            if (serverSeconds < 0 || serverSeconds >= EightHours) {
+            int millisecondsLeft = (int)(EightHours - _time);
+            millisecondsLeft -= Mathf.FloorToInt(Time.time - _localTime) * 1000;
+            time = millisecondsLeft;
+            if (millisecondsLeft < 0 || millisecondsLeft >= EightHours) {
                 time = 0;
             }
             return time;
