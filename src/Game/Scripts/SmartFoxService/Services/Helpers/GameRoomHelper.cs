@@ -34,8 +34,8 @@ namespace Assets.Game.Scripts.SmartFoxService.Services.Helpers {
         public static int No(this Room room) {
             if (room == null) return 0;
             Regex alpha = new Regex("[A-Z]", RegexOptions.IgnoreCase);
-            string num = alpha.Replace(room.Name, string.Empty);
-            return int.Parse("0"+num);
+            string digits = alpha.Replace(room.Name, string.Empty);
+            return int.Parse("0"+digits);
         }
 
         public static int Canak(this Room room) {
@@ -80,11 +80,11 @@ namespace Assets.Game.Scripts.SmartFoxService.Services.Helpers {
         /// an empty one without a user. Unlike the other helpers this does not accept a null room.
         /// </summary>
         public static int TakenSeatCount(this Room room) {
-            int value = 0;
+            int count = 0;
             foreach (RoomVariable roomVariable in room.GetVariables()) {
-                if (roomVariable.Name.StartsWith("slot") && !string.IsNullOrEmpty(roomVariable.GetSFSObjectValue().GetUtfString("userName"))) value++;
+                if (roomVariable.Name.StartsWith("slot") && !string.IsNullOrEmpty(roomVariable.GetSFSObjectValue().GetUtfString("userName"))) count++;
             }
-            return value;
+            return count;
         }
 
         public static bool IsStarted(this Room room) {
