@@ -60,7 +60,7 @@ namespace Assets.Game.Scripts.SmartFoxService.Services
         public const string BanUserFromSystem = "$BUFS";
         public const string EnableGroupChat = "$EGC";
         public const string SetUserPrivilegeLevel = "$SUPL";
-        public const string OflineBanUserCheck = "$OBC";
+        public const string OfflineBanUserCheck = "$OBC";
         public const string VipStatus = "$VS";
         public const string SendBreakCanakMsg = "$SCG";
         public const string KickAllUsers = "$KAU";
