@@ -71,19 +71,19 @@ namespace Assets.Core.ViewManagerService.Services {
 
             // A non-empty folder replaces BasePath. With folder null and BasePath "Game", type
             // LobbyView loads "Views/Game/LobbyView".
-            string s = !string.IsNullOrEmpty(folder) ? folder + "/" : string.Empty;
+            string folderPath = !string.IsNullOrEmpty(folder) ? folder + "/" : string.Empty;
 
-            if (string.IsNullOrEmpty(s)) {
-                s = !string.IsNullOrEmpty(BasePath) ? BasePath + "/" : string.Empty;
+            if (string.IsNullOrEmpty(folderPath)) {
+                folderPath = !string.IsNullOrEmpty(BasePath) ? BasePath + "/" : string.Empty;
             }
 
-            GameObject asset = Resources.Load<GameObject>("Views/" + s + type.Name);
+            GameObject asset = Resources.Load<GameObject>("Views/" + folderPath + type.Name);
 
             if (asset == null) {
                 return null;
             }
 
-            GameObject instance = GameObject.Instantiate(asset) as GameObject;
+            GameObject instance = GameObject.Instantiate(asset);
             instance.name = type.Name;
 
             var component = instance.GetComponent(type);
@@ -142,12 +142,10 @@ namespace Assets.Core.ViewManagerService.Services {
             }
 
             if (view != null) {
-                MonoBehaviour v = (MonoBehaviour) view;
+                view.transform.SetAsLastSibling();
 
-                v.transform.SetAsLastSibling();
-
-                if (!v.gameObject.activeSelf) {
-                    Enable(v);
+                if (!view.gameObject.activeSelf) {
+                    Enable(view);
                 }
             }
 
@@ -205,13 +203,13 @@ namespace Assets.Core.ViewManagerService.Services {
         }
         
         public void DestroyAll(Type exception = null) {
-            List<Type> l = new List<Type>();
+            List<Type> exceptionList = new List<Type>();
 
             if (exception != null) {
-                l.Add(exception);
+                exceptionList.Add(exception);
             }
 
-            DestroyAll(l);
+            DestroyAll(exceptionList);
         }
 
         /// <summary>
@@ -231,13 +229,13 @@ namespace Assets.Core.ViewManagerService.Services {
         }
 
         public void DestroyAll(MonoBehaviour exception) {
-            List<MonoBehaviour> l = new List<MonoBehaviour>();
+            List<MonoBehaviour> exceptionList = new List<MonoBehaviour>();
 
             if (exception != null) {
-                l.Add(exception);
+                exceptionList.Add(exception);
             }
 
-            DestroyAll(l);
+            DestroyAll(exceptionList);
         }
 
         /// <summary>
