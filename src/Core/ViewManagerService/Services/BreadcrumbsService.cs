@@ -128,13 +128,13 @@ namespace Assets.Core.ViewManagerService.Services {
         /// Trim drops the leading space: two views give "&gt; A &gt; B", not " &gt; A &gt; B".
         /// </summary>
         public override string ToString() {
-            string s = string.Empty;
+            string trail = string.Empty;
 
             for (int i = 0; i < _list.Count; i++) {
-                s += " > " + _list[i].GetType().Name;
+                trail += " > " + _list[i].GetType().Name;
             }
 
-            return s.Trim();
+            return trail.Trim();
         }
     }
 }
