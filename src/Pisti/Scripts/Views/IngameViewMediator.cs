@@ -494,12 +494,12 @@ namespace Assets.Pisti.Scripts.Views
                 // place the dealer card on our left on the top
                 if (vo.LastCard > 0)
                 {
-                    CardView tmpView = CreateCard(vo.LastCard);
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(true);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
+                    CardView cardView = CreateCard(vo.LastCard);
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(true);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
                 }
 
                 // Rebuilds the deck with RemainingCards - 1 backs when a last card is shown, or
@@ -507,11 +507,11 @@ namespace Assets.Pisti.Scripts.Views
                 // 19 backs.
                 for (int i = 0; i < (vo.RemainingCards - 1 + (vo.LastCard > 0 ? 0 : 1)); i++)
                 {
-                    CardView tmpView = CreateCard();
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(false);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
+                    CardView cardView = CreateCard();
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(false);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
                 }
 
                 OpenCards(IngameModel.GetPosition(IngameModel.SlotFixed), vo.OwnCards);
@@ -680,22 +680,22 @@ namespace Assets.Pisti.Scripts.Views
                 // place the dealer card on our left on the top
                 if (lastCard > 0)
                 {
-                    CardView tmpView = CreateCard(lastCard);
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(true);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
+                    CardView cardView = CreateCard(lastCard);
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(true);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
                 }
 
                 // 51 backs plus the shown last card, or 52 backs when there is none.
                 for (int i = 0; i < (51 + (lastCard > 0 ? 0 : 1)); i++)
                 {
-                    CardView tmpView = CreateCard();
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(false);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
+                    CardView cardView = CreateCard();
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(false);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
                 }
             }
 
@@ -820,8 +820,8 @@ namespace Assets.Pisti.Scripts.Views
             // Reverse order keeps indexes valid while children are destroyed.
             for (int i = View.Dealer.childCount - 1; i >= 0; i--)
             {
-                Transform tmp = View.Dealer.GetChild(i);
-                if (tmp == null || tmp.gameObject == null)
+                Transform child = View.Dealer.GetChild(i);
+                if (child == null || child.gameObject == null)
                 {
                     continue;
                 }
@@ -903,54 +903,52 @@ namespace Assets.Pisti.Scripts.Views
                     continue;
                 }
 
-                CardView tmpView = CreateCard(val);
-                tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                tmpView.ShadowRightImage.gameObject.SetActive(false);
+                CardView cardView = CreateCard(val);
+                cardView.ShadowLeftImage.gameObject.SetActive(false);
+                cardView.ShadowRightImage.gameObject.SetActive(false);
 
                 if (container != View.Dealer)
                 {
-                    tmpView.ShadowLeftImage.gameObject.SetActive(position == IngamePlayerPosition.Bottom || position == IngamePlayerPosition.Right);
-                    tmpView.ShadowRightImage.gameObject.SetActive(position == IngamePlayerPosition.Top || position == IngamePlayerPosition.Left);
+                    cardView.ShadowLeftImage.gameObject.SetActive(position == IngamePlayerPosition.Bottom || position == IngamePlayerPosition.Right);
+                    cardView.ShadowRightImage.gameObject.SetActive(position == IngamePlayerPosition.Top || position == IngamePlayerPosition.Left);
                 }
 
                 // Cards are parented to the dealer first with zero rotation, then moved to the
                 // target while keeping their world position, so they appear to come from the deck.
-                tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                tmpView.GetComponent<RectTransform>().rotation = Quaternion.Euler(Vector3.zero);
+                cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                cardView.GetComponent<RectTransform>().rotation = Quaternion.Euler(Vector3.zero);
 
                 if (container != View.Dealer)
                 {
-                    tmpView.GetComponent<RectTransform>().SetParent(container, true);
+                    cardView.GetComponent<RectTransform>().SetParent(container, true);
                 }
 
                 if (store)
                 {
                     // A card value maps to one view per position.
                     _cards[position].Remove(val);
-                    _cards[position].Add(val, tmpView);
+                    _cards[position].Add(val, cardView);
                 }
             }
         }
 
         private CardView CreateCard(int value = 0)
         {
-            GameObject tmp = Object.Instantiate(View.CardPrefab);
+            CardView cardView = Object.Instantiate(View.CardPrefab).GetComponent<CardView>();
+            cardView.Button.interactable = false;
+            cardView.ShadowLeftImage.gameObject.SetActive(false);
+            cardView.ShadowRightImage.gameObject.SetActive(false);
+            cardView.DisabledImage.gameObject.SetActive(false);
 
-            CardView tmpView = tmp.GetComponent<CardView>();
-            tmpView.Button.interactable = false;
-            tmpView.ShadowLeftImage.gameObject.SetActive(false);
-            tmpView.ShadowRightImage.gameObject.SetActive(false);
-            tmpView.DisabledImage.gameObject.SetActive(false);
+            cardView.Card.Value = value;
 
-            tmpView.Card.Value = value;
+            cardView.Button.onClick.AddListener(() => { OnCardClicked(cardView); });
 
-            tmpView.Button.onClick.AddListener(() => { OnCardClicked(tmpView); });
+            cardView.OnPointerSignal.AddListener((type) => { OnCardPointerEvent(cardView, type); });
 
-            tmpView.OnPointerSignal.AddListener((type) => { OnCardPointerEvent(tmpView, type); });
+            UpdateCardViewVisual(cardView);
 
-            UpdateCardViewVisual(tmpView);
-
-            return tmpView;
+            return cardView;
         }
 
         private void UpdateCardViewVisual(CardView view)
@@ -1128,11 +1126,11 @@ namespace Assets.Pisti.Scripts.Views
             // Finishing earlier tweens first keeps them from overriding the throw animation.
             card.DOKill(true);
 
-            CardView tmp = card.GetComponent<CardView>();
-            tmp.Button.interactable = false;
-            tmp.SetDisabled(false);
-            tmp.Card.Value = cardValue;
-            this.UpdateCardViewVisual(tmp);
+            CardView cardView = card.GetComponent<CardView>();
+            cardView.Button.interactable = false;
+            cardView.SetDisabled(false);
+            cardView.Card.Value = cardValue;
+            this.UpdateCardViewVisual(cardView);
 
             card.SetParent(View.CenterCardContainer, true);
 
@@ -1696,9 +1694,9 @@ namespace Assets.Pisti.Scripts.Views
             // The action is cleared before it runs, so an action that finishes synchronously and
             // calls QueueItemDone can hand the next action to a later frame without it being run
             // twice.
-            Action tmp = this._activeQueueAction;
+            Action action = this._activeQueueAction;
             this._activeQueueAction = null;
-            tmp();
+            action();
         }
     }
 }
