@@ -112,7 +112,7 @@ namespace Assets.Pisti.Scripts.Views
 
         private bool _test = false;
 
-        private bool _cardsDealed;
+        private bool _cardsDealt;
 
         private CardView _clickedCard; // item the user currently selected
         private CardView _movingCard; // item the user is currently pressing
@@ -245,13 +245,13 @@ namespace Assets.Pisti.Scripts.Views
 
         private void DisableScoreboard()
         {
-            Assets.Game.Scripts.Views.IngameView bottom = IngameModel.GetPlayerIndicator(IngamePlayerPosition.Bottom)
+            Assets.Game.Scripts.Views.IngameView gameView = IngameModel.GetPlayerIndicator(IngamePlayerPosition.Bottom)
                 .GetComponentInParent<Assets.Game.Scripts.Views.IngameView>();
 
-            if (bottom != null && bottom.gameObject != null)
+            if (gameView != null && gameView.gameObject != null)
             {
-                bottom.ScoreboardButtonText.color = Color.gray;
-                bottom.ScoreboardButton.interactable = false;
+                gameView.ScoreboardButtonText.color = Color.gray;
+                gameView.ScoreboardButton.interactable = false;
             }
         }
 
@@ -263,7 +263,7 @@ namespace Assets.Pisti.Scripts.Views
         {
             SetActiveSlot(-1);
 
-            _cardsDealed = false;
+            _cardsDealt = false;
 
             ClearCards(IngamePlayerPosition.Bottom);
             ClearCards(IngamePlayerPosition.Right);
@@ -306,7 +306,7 @@ namespace Assets.Pisti.Scripts.Views
         {
         }
 
-        private void OnPauseGame(bool obj)
+        private void OnPauseGame(bool status)
         {
         }
 
@@ -404,8 +404,8 @@ namespace Assets.Pisti.Scripts.Views
                 return;
             }
 
-            var reservedCount = RoomService.CurrentGame.UserCount + RoomService.CurrentGame.GetVariable("rl").GetSFSArrayValue().Count;
-            if (reservedCount >= RoomService.CurrentGame.MaxUsers)
+            var takenSeats = RoomService.CurrentGame.UserCount + RoomService.CurrentGame.GetVariable("rl").GetSFSArrayValue().Count;
+            if (takenSeats >= RoomService.CurrentGame.MaxUsers)
             {
                 this.SetActiveSlot(IngameModel.PreviousSlot);
             }
@@ -484,7 +484,7 @@ namespace Assets.Pisti.Scripts.Views
             {
                 _isHalfGame = false;
 
-                _cardsDealed = true;
+                _cardsDealt = true;
                 // Cleared so the stored details are applied only once.
                 PistiModel.GameDetails = null;
 
@@ -614,8 +614,8 @@ namespace Assets.Pisti.Scripts.Views
         private Vector2 GetRelativePosition(RectTransform current, RectTransform target)
         {
             Vector2 relativePosition;
-            var tmpVector2 = RectTransformUtility.WorldToScreenPoint(null, target.position);
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(current, tmpVector2, null, out relativePosition);
+            var screenPoint = RectTransformUtility.WorldToScreenPoint(null, target.position);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(current, screenPoint, null, out relativePosition);
 
             return relativePosition;
         }
@@ -804,7 +804,7 @@ namespace Assets.Pisti.Scripts.Views
             DOVirtual.DelayedCall(totalAnimationTime + 0.2f, () =>
             {
                 this.OpenCards(IngameModel.GetPosition(IngameModel.SlotFixed), cards);
-                _cardsDealed = true;
+                _cardsDealt = true;
             });
 
             return (totalAnimationTime + 0.2f + 0.5f);
@@ -895,8 +895,7 @@ namespace Assets.Pisti.Scripts.Views
                 this._cards[position].Clear();
             }
 
-            List<int> list = new List<int>(values);
-            foreach (int val in list)
+            foreach (int val in values)
             {
                 if (store && this._cards[position].ContainsKey(val))
                 {
@@ -1295,7 +1294,7 @@ namespace Assets.Pisti.Scripts.Views
                 targetContainer = targetContainer.GetChild(0).GetComponent<RectTransform>();
             }
             
-            bool shouldHide = false;
+            bool showHiddenCards = false;
             RectTransform shownPisti = null;
             var multiply = targetContainer == View.TopCardStack ? -1 : 1;
             for (int i = 0; i < children.Count; i++)
@@ -1320,7 +1319,7 @@ namespace Assets.Pisti.Scripts.Views
                     if (slot == IngameModel.SlotFixed || 
                         (RoomService.CurrentGame.MaxUsers == 4 && slot == IngameModel.PartnerSlot))
                     {
-                        shouldHide = true;
+                        showHiddenCards = true;
                     }   
                 }
 
@@ -1387,7 +1386,7 @@ namespace Assets.Pisti.Scripts.Views
                 });
             }
 
-            if (shouldHide)
+            if (showHiddenCards)
             {
                 ViewManagerService.Create<HiddenCardsView>();
             }
@@ -1421,9 +1420,7 @@ namespace Assets.Pisti.Scripts.Views
 
             Vector2 res;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(view.transform.parent.GetComponent<RectTransform>(), mousePos, null, out res);
-            res = view.transform.parent.TransformPoint(res);
-
-            return res;
+            return view.transform.parent.TransformPoint(res);
         }
 
         private void OnCardPointerEvent(CardView view, CardViewPointerEventType type)
@@ -1482,15 +1479,15 @@ namespace Assets.Pisti.Scripts.Views
 
                 if (type == CardViewPointerEventType.Up)
                 {
-                    Vector2 dis = this.CalculateCardPosition(position, view.GetComponent<RectTransform>().GetSiblingIndex()) + cardOffset;
-                    dis = GetPositionOfMouse(position, view) - this._movingCardDiff - dis;
+                    Vector2 distance = this.CalculateCardPosition(position, view.GetComponent<RectTransform>().GetSiblingIndex()) + cardOffset;
+                    distance = GetPositionOfMouse(position, view) - this._movingCardDiff - distance;
                     // The next press, on this card too, takes its own pointer offset.
                     this._movingCard = null;
 
                     // A drag counts as a throw only when the pointer moved more than 60 units
                     // vertically from the card's raised resting spot; a shorter drag just re-lays
                     // the hand.
-                    if (Mathf.Abs(dis.y) > 60)
+                    if (Mathf.Abs(distance.y) > 60)
                     {
                         if (this._clickedCard != view && this._clickedCard != null)
                         {
@@ -1595,10 +1592,10 @@ namespace Assets.Pisti.Scripts.Views
 
             // The card value is sent under key "s" with extension command "$TC" for the current
             // game room.
-            SFSObject obj = SFSObject.NewInstance();
-            obj.PutInt("s", view.Card.Value);
+            SFSObject data = SFSObject.NewInstance();
+            data.PutInt("s", view.Card.Value);
 
-            SmartFoxService.Send(new ExtensionRequest("$TC", obj, RoomService.CurrentGame), SmartFoxQueueType.NONE);
+            SmartFoxService.Send(new ExtensionRequest(PistiExtensionCommands.PlayedCard, data, RoomService.CurrentGame), SmartFoxQueueType.NONE);
         }
 
         public override void OnRemove()
