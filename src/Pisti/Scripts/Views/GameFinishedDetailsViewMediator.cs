@@ -34,8 +34,8 @@ namespace Assets.Pisti.Scripts.Views
             var userName = View.Data.GetUtfString("userName");
             // Multiple winners arrive joined by " ve ". They are split and rejoined with the
             // localized separator, so "A ve B" becomes "A and B" in English.
-            var splits = userName.Split(new[] { " ve " }, StringSplitOptions.RemoveEmptyEntries);
-            userName = string.Join(LocalizationService._(" ve "), splits);
+            var winners = userName.Split(new[] { " ve " }, StringSplitOptions.RemoveEmptyEntries);
+            userName = string.Join(LocalizationService._(" ve "), winners);
             // Uses the current game's pot when it is positive, and otherwise falls back to the
             // last pot the model recorded.
             var canak = RoomService.CurrentGame != null && RoomService.CurrentGame.Canak() > 0
@@ -71,7 +71,7 @@ namespace Assets.Pisti.Scripts.Views
 
             // The win sound plays when the local player's screen name is one of the winners'
             // names.
-            if (Array.IndexOf(splits, SmartFoxService.Me.ScreenName()) > -1)
+            if (Array.IndexOf(winners, SmartFoxService.Me.ScreenName()) > -1)
             {
                 PlayAudio.Dispatch(Sounds.Instance.Win, 1.0f);
             }

@@ -34,25 +34,25 @@ namespace Assets.Pisti.Scripts.Views
                 DOVirtual.DelayedCall(0.1f, () => { ViewManagerService.Destroy(View); });
                 return;
             }
-            GameRoomSettingsHelper room = RoomService.CurrentGame.Settings();
+            GameRoomSettingsHelper settings = RoomService.CurrentGame.Settings();
             
-            View.BetText.text = room.Points.ToCasual();
+            View.BetText.text = settings.Points.ToCasual();
             // A type of 4 is shown as paired play, and any other value is shown as single play.
-            View.TypeText.text = room.Type == 4 ? LocalizationService._("Eşli") : LocalizationService._("Tekli");
+            View.TypeText.text = settings.Type == 4 ? LocalizationService._("Eşli") : LocalizationService._("Tekli");
             // A timer of 0 means no time limit.
-            View.TimeText.text = room.Timer == 0 ? LocalizationService._("Yok") : room.Timer.ToString();
+            View.TimeText.text = settings.Timer == 0 ? LocalizationService._("Yok") : settings.Timer.ToString();
             
             // The target score is the table's "gs" setting, as the create form writes it.
-            View.ScoreText.text = room.Score.ToString();
+            View.ScoreText.text = settings.Score.ToString();
             
-            View.ChatsSwitcher.Checked = room.GeneralChat;
-            View.SpectatorChatSwitcher.Checked = room.SpectatorChat;
-            View.SpectatorsSwitcher.Checked = room.HandOpenToSpectators;
-            View.InviteOnlySwitcher.Checked = room.InvitationOnly;
-            View.BotsSwitcher.Checked = room.BotsActive;
+            View.ChatsSwitcher.Checked = settings.GeneralChat;
+            View.SpectatorChatSwitcher.Checked = settings.SpectatorChat;
+            View.SpectatorsSwitcher.Checked = settings.HandOpenToSpectators;
+            View.InviteOnlySwitcher.Checked = settings.InvitationOnly;
+            View.BotsSwitcher.Checked = settings.BotsActive;
             // Mirrors the create form, where spectator entry was sent as "sc" with a value of 10
             // or 0.
-            View.SpectatorsEnabledSwitcher.Checked = room.Object.GetInt("sc") > 0;
+            View.SpectatorsEnabledSwitcher.Checked = settings.Object.GetInt("sc") > 0;
 
             View.TitleText.text = LocalizationService._("Masa Ayarı");
             View.BetLabel.text = LocalizationService._("M.Puanı");
