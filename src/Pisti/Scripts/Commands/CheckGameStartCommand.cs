@@ -1,4 +1,5 @@
 using Assets.Game.Scripts.Signals.API;
+using Assets.Game.Scripts.SmartFoxService.Services;
 using Assets.StrangeIoC.scripts.strange.extensions.command.impl;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
 using Sfs2X.Core;
@@ -22,7 +23,7 @@ namespace Assets.Pisti.Scripts.Commands
 
 		public override void Execute()
 		{
-			if (this.Command != "$SG") return;
+			if (this.Command != SmartFoxExtensionCommands.StartGame) return;
 
 			GameStarted.Dispatch();
 			Fail();
