@@ -112,7 +112,7 @@ namespace Assets.Pisti.Scripts.Views
 
         private bool _test = false;
 
-        private bool _cardsDealed;
+        private bool _cardsDealt;
 
         private CardView _clickedCard; // item the user currently selected
         private CardView _movingCard; // item the user is currently pressing
@@ -245,13 +245,13 @@ namespace Assets.Pisti.Scripts.Views
 
         private void DisableScoreboard()
         {
-            Assets.Game.Scripts.Views.IngameView bottom = IngameModel.GetPlayerIndicator(IngamePlayerPosition.Bottom)
+            Assets.Game.Scripts.Views.IngameView gameView = IngameModel.GetPlayerIndicator(IngamePlayerPosition.Bottom)
                 .GetComponentInParent<Assets.Game.Scripts.Views.IngameView>();
 
-            if (bottom != null && bottom.gameObject != null)
+            if (gameView != null && gameView.gameObject != null)
             {
-                bottom.ScoreboardButtonText.color = Color.gray;
-                bottom.ScoreboardButton.interactable = false;
+                gameView.ScoreboardButtonText.color = Color.gray;
+                gameView.ScoreboardButton.interactable = false;
             }
         }
 
@@ -263,7 +263,7 @@ namespace Assets.Pisti.Scripts.Views
         {
             SetActiveSlot(-1);
 
-            _cardsDealed = false;
+            _cardsDealt = false;
 
             ClearCards(IngamePlayerPosition.Bottom);
             ClearCards(IngamePlayerPosition.Right);
@@ -306,7 +306,7 @@ namespace Assets.Pisti.Scripts.Views
         {
         }
 
-        private void OnPauseGame(bool obj)
+        private void OnPauseGame(bool status)
         {
         }
 
@@ -404,8 +404,8 @@ namespace Assets.Pisti.Scripts.Views
                 return;
             }
 
-            var reservedCount = RoomService.CurrentGame.UserCount + RoomService.CurrentGame.GetVariable("rl").GetSFSArrayValue().Count;
-            if (reservedCount >= RoomService.CurrentGame.MaxUsers)
+            var takenSeats = RoomService.CurrentGame.UserCount + RoomService.CurrentGame.GetVariable("rl").GetSFSArrayValue().Count;
+            if (takenSeats >= RoomService.CurrentGame.MaxUsers)
             {
                 this.SetActiveSlot(IngameModel.PreviousSlot);
             }
@@ -484,7 +484,7 @@ namespace Assets.Pisti.Scripts.Views
             {
                 _isHalfGame = false;
 
-                _cardsDealed = true;
+                _cardsDealt = true;
                 // Cleared so the stored details are applied only once.
                 PistiModel.GameDetails = null;
 
@@ -494,12 +494,12 @@ namespace Assets.Pisti.Scripts.Views
                 // place the dealer card on our left on the top
                 if (vo.LastCard > 0)
                 {
-                    CardView tmpView = CreateCard(vo.LastCard);
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(true);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
+                    CardView cardView = CreateCard(vo.LastCard);
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(true);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
                 }
 
                 // Rebuilds the deck with RemainingCards - 1 backs when a last card is shown, or
@@ -507,11 +507,11 @@ namespace Assets.Pisti.Scripts.Views
                 // 19 backs.
                 for (int i = 0; i < (vo.RemainingCards - 1 + (vo.LastCard > 0 ? 0 : 1)); i++)
                 {
-                    CardView tmpView = CreateCard();
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(false);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
+                    CardView cardView = CreateCard();
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(false);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
                 }
 
                 OpenCards(IngameModel.GetPosition(IngameModel.SlotFixed), vo.OwnCards);
@@ -614,8 +614,8 @@ namespace Assets.Pisti.Scripts.Views
         private Vector2 GetRelativePosition(RectTransform current, RectTransform target)
         {
             Vector2 relativePosition;
-            var tmpVector2 = RectTransformUtility.WorldToScreenPoint(null, target.position);
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(current, tmpVector2, null, out relativePosition);
+            var screenPoint = RectTransformUtility.WorldToScreenPoint(null, target.position);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(current, screenPoint, null, out relativePosition);
 
             return relativePosition;
         }
@@ -680,22 +680,22 @@ namespace Assets.Pisti.Scripts.Views
                 // place the dealer card on our left on the top
                 if (lastCard > 0)
                 {
-                    CardView tmpView = CreateCard(lastCard);
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(true);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
+                    CardView cardView = CreateCard(lastCard);
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(true);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(70, -30);
                 }
 
                 // 51 backs plus the shown last card, or 52 backs when there is none.
                 for (int i = 0; i < (51 + (lastCard > 0 ? 0 : 1)); i++)
                 {
-                    CardView tmpView = CreateCard();
-                    tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                    tmpView.ShadowRightImage.gameObject.SetActive(false);
-                    tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                    tmpView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
+                    CardView cardView = CreateCard();
+                    cardView.ShadowLeftImage.gameObject.SetActive(false);
+                    cardView.ShadowRightImage.gameObject.SetActive(false);
+                    cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                    cardView.GetComponent<RectTransform>().anchoredPosition = new Vector2(i / 4f, i / 4f);
                 }
             }
 
@@ -804,7 +804,7 @@ namespace Assets.Pisti.Scripts.Views
             DOVirtual.DelayedCall(totalAnimationTime + 0.2f, () =>
             {
                 this.OpenCards(IngameModel.GetPosition(IngameModel.SlotFixed), cards);
-                _cardsDealed = true;
+                _cardsDealt = true;
             });
 
             return (totalAnimationTime + 0.2f + 0.5f);
@@ -820,8 +820,8 @@ namespace Assets.Pisti.Scripts.Views
             // Reverse order keeps indexes valid while children are destroyed.
             for (int i = View.Dealer.childCount - 1; i >= 0; i--)
             {
-                Transform tmp = View.Dealer.GetChild(i);
-                if (tmp == null || tmp.gameObject == null)
+                Transform child = View.Dealer.GetChild(i);
+                if (child == null || child.gameObject == null)
                 {
                     continue;
                 }
@@ -895,62 +895,59 @@ namespace Assets.Pisti.Scripts.Views
                 this._cards[position].Clear();
             }
 
-            List<int> list = new List<int>(values);
-            foreach (int val in list)
+            foreach (int val in values)
             {
                 if (store && this._cards[position].ContainsKey(val))
                 {
                     continue;
                 }
 
-                CardView tmpView = CreateCard(val);
-                tmpView.ShadowLeftImage.gameObject.SetActive(false);
-                tmpView.ShadowRightImage.gameObject.SetActive(false);
+                CardView cardView = CreateCard(val);
+                cardView.ShadowLeftImage.gameObject.SetActive(false);
+                cardView.ShadowRightImage.gameObject.SetActive(false);
 
                 if (container != View.Dealer)
                 {
-                    tmpView.ShadowLeftImage.gameObject.SetActive(position == IngamePlayerPosition.Bottom || position == IngamePlayerPosition.Right);
-                    tmpView.ShadowRightImage.gameObject.SetActive(position == IngamePlayerPosition.Top || position == IngamePlayerPosition.Left);
+                    cardView.ShadowLeftImage.gameObject.SetActive(position == IngamePlayerPosition.Bottom || position == IngamePlayerPosition.Right);
+                    cardView.ShadowRightImage.gameObject.SetActive(position == IngamePlayerPosition.Top || position == IngamePlayerPosition.Left);
                 }
 
                 // Cards are parented to the dealer first with zero rotation, then moved to the
                 // target while keeping their world position, so they appear to come from the deck.
-                tmpView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
-                tmpView.GetComponent<RectTransform>().rotation = Quaternion.Euler(Vector3.zero);
+                cardView.GetComponent<RectTransform>().SetParent(View.Dealer, false);
+                cardView.GetComponent<RectTransform>().rotation = Quaternion.Euler(Vector3.zero);
 
                 if (container != View.Dealer)
                 {
-                    tmpView.GetComponent<RectTransform>().SetParent(container, true);
+                    cardView.GetComponent<RectTransform>().SetParent(container, true);
                 }
 
                 if (store)
                 {
                     // A card value maps to one view per position.
                     _cards[position].Remove(val);
-                    _cards[position].Add(val, tmpView);
+                    _cards[position].Add(val, cardView);
                 }
             }
         }
 
         private CardView CreateCard(int value = 0)
         {
-            GameObject tmp = Object.Instantiate(View.CardPrefab);
+            CardView cardView = Object.Instantiate(View.CardPrefab).GetComponent<CardView>();
+            cardView.Button.interactable = false;
+            cardView.ShadowLeftImage.gameObject.SetActive(false);
+            cardView.ShadowRightImage.gameObject.SetActive(false);
+            cardView.DisabledImage.gameObject.SetActive(false);
 
-            CardView tmpView = tmp.GetComponent<CardView>();
-            tmpView.Button.interactable = false;
-            tmpView.ShadowLeftImage.gameObject.SetActive(false);
-            tmpView.ShadowRightImage.gameObject.SetActive(false);
-            tmpView.DisabledImage.gameObject.SetActive(false);
+            cardView.Card.Value = value;
 
-            tmpView.Card.Value = value;
+            cardView.Button.onClick.AddListener(() => { OnCardClicked(cardView); });
 
-            tmpView.Button.onClick.AddListener(() => { OnCardClicked(tmpView); });
+            cardView.OnPointerSignal.AddListener((type) => { OnCardPointerEvent(cardView, type); });
 
-            tmpView.OnPointerSignal.AddListener((type) => { OnCardPointerEvent(tmpView, type); });
+            UpdateCardViewVisual(cardView);
 
-            UpdateCardViewVisual(tmpView);
-
-            return tmpView;
+            return cardView;
         }
 
         private void UpdateCardViewVisual(CardView view)
@@ -1128,11 +1125,11 @@ namespace Assets.Pisti.Scripts.Views
             // Finishing earlier tweens first keeps them from overriding the throw animation.
             card.DOKill(true);
 
-            CardView tmp = card.GetComponent<CardView>();
-            tmp.Button.interactable = false;
-            tmp.SetDisabled(false);
-            tmp.Card.Value = cardValue;
-            this.UpdateCardViewVisual(tmp);
+            CardView cardView = card.GetComponent<CardView>();
+            cardView.Button.interactable = false;
+            cardView.SetDisabled(false);
+            cardView.Card.Value = cardValue;
+            this.UpdateCardViewVisual(cardView);
 
             card.SetParent(View.CenterCardContainer, true);
 
@@ -1297,7 +1294,7 @@ namespace Assets.Pisti.Scripts.Views
                 targetContainer = targetContainer.GetChild(0).GetComponent<RectTransform>();
             }
             
-            bool shouldHide = false;
+            bool showHiddenCards = false;
             RectTransform shownPisti = null;
             var multiply = targetContainer == View.TopCardStack ? -1 : 1;
             for (int i = 0; i < children.Count; i++)
@@ -1322,7 +1319,7 @@ namespace Assets.Pisti.Scripts.Views
                     if (slot == IngameModel.SlotFixed || 
                         (RoomService.CurrentGame.MaxUsers == 4 && slot == IngameModel.PartnerSlot))
                     {
-                        shouldHide = true;
+                        showHiddenCards = true;
                     }   
                 }
 
@@ -1389,7 +1386,7 @@ namespace Assets.Pisti.Scripts.Views
                 });
             }
 
-            if (shouldHide)
+            if (showHiddenCards)
             {
                 ViewManagerService.Create<HiddenCardsView>();
             }
@@ -1423,9 +1420,7 @@ namespace Assets.Pisti.Scripts.Views
 
             Vector2 res;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(view.transform.parent.GetComponent<RectTransform>(), mousePos, null, out res);
-            res = view.transform.parent.TransformPoint(res);
-
-            return res;
+            return view.transform.parent.TransformPoint(res);
         }
 
         private void OnCardPointerEvent(CardView view, CardViewPointerEventType type)
@@ -1484,15 +1479,15 @@ namespace Assets.Pisti.Scripts.Views
 
                 if (type == CardViewPointerEventType.Up)
                 {
-                    Vector2 dis = this.CalculateCardPosition(position, view.GetComponent<RectTransform>().GetSiblingIndex()) + cardOffset;
-                    dis = GetPositionOfMouse(position, view) - this._movingCardDiff - dis;
+                    Vector2 distance = this.CalculateCardPosition(position, view.GetComponent<RectTransform>().GetSiblingIndex()) + cardOffset;
+                    distance = GetPositionOfMouse(position, view) - this._movingCardDiff - distance;
                     // The next press, on this card too, takes its own pointer offset.
                     this._movingCard = null;
 
                     // A drag counts as a throw only when the pointer moved more than 60 units
                     // vertically from the card's raised resting spot; a shorter drag just re-lays
                     // the hand.
-                    if (Mathf.Abs(dis.y) > 60)
+                    if (Mathf.Abs(distance.y) > 60)
                     {
                         if (this._clickedCard != view && this._clickedCard != null)
                         {
@@ -1597,10 +1592,10 @@ namespace Assets.Pisti.Scripts.Views
 
             // The card value is sent under key "s" with extension command "$TC" for the current
             // game room.
-            SFSObject obj = SFSObject.NewInstance();
-            obj.PutInt("s", view.Card.Value);
+            SFSObject data = SFSObject.NewInstance();
+            data.PutInt("s", view.Card.Value);
 
-            SmartFoxService.Send(new ExtensionRequest("$TC", obj, RoomService.CurrentGame), SmartFoxQueueType.NONE);
+            SmartFoxService.Send(new ExtensionRequest(PistiExtensionCommands.PlayedCard, data, RoomService.CurrentGame), SmartFoxQueueType.NONE);
         }
 
         public override void OnRemove()
@@ -1696,9 +1691,9 @@ namespace Assets.Pisti.Scripts.Views
             // The action is cleared before it runs, so an action that finishes synchronously and
             // calls QueueItemDone can hand the next action to a later frame without it being run
             // twice.
-            Action tmp = this._activeQueueAction;
+            Action action = this._activeQueueAction;
             this._activeQueueAction = null;
-            tmp();
+            action();
         }
     }
 }
