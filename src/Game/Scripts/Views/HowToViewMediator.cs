@@ -37,9 +37,9 @@ namespace Assets.Game.Scripts.Views
             View.BackButton.onClick.AddListener(OnBackButtonClicked);
 
             View.TitleText.text = LocalizationService._("_GAME_TITLE_");
-            string lba = LocalizationService._("_HOW_TO_");
-            string[] bones = lba.Split(new[] { "_END_OF_PAGE_" }, System.StringSplitOptions.None);
-            for(int i = 0; i < bones.Length; i++)
+            string howTo = LocalizationService._("_HOW_TO_");
+            string[] pages = howTo.Split(new[] { "_END_OF_PAGE_" }, System.StringSplitOptions.None);
+            for(int i = 0; i < pages.Length; i++)
             {
                 var dotItem = Instantiate(View.PrefabDotItem);
                 dotItem.GetComponent<RectTransform>().SetParent(View.DotsContainer, false);
@@ -49,7 +49,7 @@ namespace Assets.Game.Scripts.Views
                 var textItem = Instantiate(View.PrefabTextItem);
                 textItem.GetComponent<RectTransform>().SetParent(View.Scroller.content, false);
                 _texts.Add(textItem.GetComponent<TextMeshProUGUI>());
-                textItem.GetComponent<TextMeshProUGUI>().text = bones[i].Trim();
+                textItem.GetComponent<TextMeshProUGUI>().text = pages[i].Trim();
             }
 
             _dots[0].color = View.DotColorActive;

@@ -54,17 +54,17 @@ namespace Assets.Game.Scripts.Views
             _current = View.Queue[0];
             View.Queue.RemoveAt(0);
 
-            var inputer = _current.Inviter == null ? null : SmartFoxService.Client.UserManager.GetUserByName(_current.Inviter.Name);
+            var inviter = _current.Inviter == null ? null : SmartFoxService.Client.UserManager.GetUserByName(_current.Inviter.Name);
             var room = SmartFoxService.Client.GetRoomByName(_current.Params.GetUtfString("roomName"));
 
             // Skipped invitations get no reply; the next one is tried straight away.
-            if (room == null || inputer == null)
+            if (room == null || inviter == null)
             {
                 RunQueue();
                 return;
             }
 
-            View.UsernameText.text = UserHelper.ScreenName(inputer);
+            View.UsernameText.text = UserHelper.ScreenName(inviter);
             View.InfoText.text = LocalizationService._("Sizi {0} nolu masaya davet ediyor...", GameRoomHelper.No(room));
 
             // Iterates backwards so removing children does not shift the indexes still to visit.

@@ -55,17 +55,17 @@ namespace Assets.Game.Scripts.Views
                 // Skips the local user and anyone already seated at a table (room number above 0).
                 if (SmartFoxService.IsItMe(user) || UserHelper.RoomNo(user) > 0) continue;
 
-                var canInvite = false;
+                var hidden = false;
 
                 var settings = new UserSettingsHelper(user);
                 if (settings.Data != null)
                 {
                     // A user with settings whose Visible value is not 1 is skipped; users without
                     // settings data are listed.
-                    canInvite = settings.Visible != 1;
+                    hidden = settings.Visible != 1;
                 }
 
-                if (canInvite) continue;
+                if (hidden) continue;
 
                 var item = GameObject.Instantiate(View.InviteUserItemPrefab);
                 item.transform.SetParent(View.Scroller.content, false);
