@@ -215,7 +215,7 @@ namespace Assets.Game.Scripts.Views
             // OpenGameStartingView is read before Reset because Reset calls IngameModel.Reset,
             // which may clear it. Reading it later would lose the request to reopen the starting
             // view.
-            var isStartingViewOpen = IngameModel.OpenGameStartingView;
+            var openStartingView = IngameModel.OpenGameStartingView;
             Reset();
 
             // OnGameIdle only calls Reset, so Reset runs twice here. The second pass runs with the
@@ -227,7 +227,7 @@ namespace Assets.Game.Scripts.Views
             IngameModel.MaxPlayTimeSecs = GameRoomHelper.Settings(View.Room).Timer;
 
             InitGame.Dispatch();
-            if (isStartingViewOpen)
+            if (openStartingView)
             {
                 ViewManagerService.Get<GameStartingView>();
                 GameStarting.Dispatch();
@@ -569,18 +569,18 @@ namespace Assets.Game.Scripts.Views
             // Entries that fail the cast are skipped, and a missing variable leaves no bots.
             if (View.Room.GetVariable("rl") != null)
             {
-                var rb = new List<int>();
+                var botSeats = new List<int>();
                 foreach (object bot in (System.Collections.IEnumerable)View.Room.GetVariable("rl").GetSFSArrayValue())
                 {
                     try
                     {
-                        rb.Add((int)bot);
+                        botSeats.Add((int)bot);
                     }
                     catch (System.Exception)
                     {
                     }
                 }
-                bots = rb.ToArray();
+                bots = botSeats.ToArray();
             }
 
             foreach (var view in views)

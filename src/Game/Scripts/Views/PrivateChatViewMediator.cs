@@ -525,8 +525,8 @@ namespace Assets.Game.Scripts.Views
             }
             else
             {
-                var messages = ChatService.GetPrivateChats();
-                var enumerator = messages.GetEnumerator();
+                var chats = ChatService.GetPrivateChats();
+                var enumerator = chats.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     if (SmartFoxService.IsItMe(enumerator.Current.Value.User)) continue;
@@ -541,9 +541,9 @@ namespace Assets.Game.Scripts.Views
                 }
                 else if (ChatService.GetPrivateChats().Count > 0)
                 {
-                    var chat = ChatService.GetPrivateChats().First().Key;
-                    CreateUserRow(ChatService.GetPrivateChat(chat).User);
-                    SwitchToUsersChatPanel.Dispatch(ChatService.GetPrivateChat(chat).User.Name);
+                    var id = ChatService.GetPrivateChats().First().Key;
+                    CreateUserRow(ChatService.GetPrivateChat(id).User);
+                    SwitchToUsersChatPanel.Dispatch(ChatService.GetPrivateChat(id).User.Name);
                 }
                 View.gameObject.SetActive(true);
                 yield return FixChatInput();
@@ -564,11 +564,10 @@ namespace Assets.Game.Scripts.Views
 
         private Vector2 GetPositionOfMouse()
         {
-            Vector2 vector2;
+            Vector2 position;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(View.transform.parent.GetComponent<RectTransform>(),
-                Input.mousePosition, null, out vector2);
-            vector2 = View.transform.parent.TransformPoint(vector2);
-            return vector2;
+                Input.mousePosition, null, out position);
+            return View.transform.parent.TransformPoint(position);
         }
 
         private void OnMoveButton(bool down)

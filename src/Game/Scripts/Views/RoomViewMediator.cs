@@ -186,9 +186,9 @@ namespace Assets.Game.Scripts.Views
                 var userList = ViewManagerService.Get<RoomUserListView>();
                 if (userList != null)
                 {
-                    var userListReactRect = userList.GetComponent<RectTransform>();
-                    userListReactRect.SetParent(View.UserListContainer, false);
-                    userListReactRect.anchoredPosition = Vector2.zero;
+                    var userListRect = userList.GetComponent<RectTransform>();
+                    userListRect.SetParent(View.UserListContainer, false);
+                    userListRect.anchoredPosition = Vector2.zero;
                 }
 
                 View.ChatScroller.normalizedPosition = Vector2.zero;
@@ -330,10 +330,10 @@ namespace Assets.Game.Scripts.Views
                 if(room.Name == View.Room.Name || !room.IsGame)
                     continue;
 
-                RectTransform reactRect = null;
+                RectTransform rect = null;
                 if (_rooms.ContainsKey(room.Id))
                 {
-                    reactRect = _rooms[room.Id].GetComponent<RectTransform>();
+                    rect = _rooms[room.Id].GetComponent<RectTransform>();
                 }else
                 {
                     
@@ -343,12 +343,12 @@ namespace Assets.Game.Scripts.Views
                     roomItemView.Room = room;
 
                     _rooms.Add(room.Id, roomItemView);
-                    reactRect = roomItemView.GetComponent<RectTransform>();
+                    rect = roomItemView.GetComponent<RectTransform>();
                 }
 
                 // Because index counts only listed tables, the sibling order matches the sorted
                 // order. For example, tables with No 3, 1 and 2 end up at indexes 2, 0 and 1.
-                reactRect.SetSiblingIndex(index);
+                rect.SetSiblingIndex(index);
 
                 index++;
             }
@@ -495,8 +495,8 @@ namespace Assets.Game.Scripts.Views
             // count-50 are removed. For example, 51 lines removes indexes 1 and 0, leaving 49.
             if (View.ChatScroller.content.childCount > 50)
             {
-                var l = View.ChatScroller.content.childCount;
-                for (int i = l-50; i >= 0; i--)
+                var count = View.ChatScroller.content.childCount;
+                for (int i = count-50; i >= 0; i--)
                 {
                     Destroy(View.ChatScroller.content.GetChild(i).gameObject);
                 }
