@@ -89,14 +89,14 @@ namespace Assets.Game.Scripts.Views
         {
             for (int index = 0; index < list.Count; ++index)
             {
-                var gameObject = Object.Instantiate(View.ListItemPrefab);
-                var component = gameObject.GetComponent<FriendsListItemView>();
+                var go = Object.Instantiate(View.ListItemPrefab);
+                var item = go.GetComponent<FriendsListItemView>();
                 // Alternates background sprites, restarting at even indices for each batch.
-                component.UseBackground1 = index % 2 == 0;
-                component.Item = list[index];
-                component.Invitable = invitable;
+                item.UseBackground1 = index % 2 == 0;
+                item.Item = list[index];
+                item.Invitable = invitable;
                 // false keeps the prefab's local layout instead of its world position.
-                component.GetComponent<RectTransform>().SetParent(View.Scroller.content, false);
+                item.GetComponent<RectTransform>().SetParent(View.Scroller.content, false);
             }
         }
 

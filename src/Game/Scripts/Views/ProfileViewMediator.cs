@@ -333,15 +333,15 @@ namespace Assets.Game.Scripts.Views
 
         private void OnBlockButtonClicked()
         {
-            var str = LocalizationService._("{0} isimli kişiyi engellemek istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
+            var question = LocalizationService._("{0} isimli kişiyi engellemek istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
             // The confirmation text and the requested action both follow the current block state;
             // _vo must already be loaded.
             if (_vo.IsBlocked)
-                str = LocalizationService._("{0} isimli kişinin engelini kaldırmak istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
+                question = LocalizationService._("{0} isimli kişinin engelini kaldırmak istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
                 
             ShowAlert.Dispatch(new AlertVO
             {
-                Text = str,
+                Text = question,
                 Buttons = new[]
                 {
                     new AlertButtonVO
@@ -396,13 +396,13 @@ namespace Assets.Game.Scripts.Views
                 return;
             }
 
-            var str = LocalizationService._("{0} isimli kişiyi arkadaş olarak eklemek istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
+            var question = LocalizationService._("{0} isimli kişiyi arkadaş olarak eklemek istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
             if (_vo.IsFriend)
-                str = LocalizationService._("{0} isimli kişiyi arkadaşlıktan çıkarmak istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
+                question = LocalizationService._("{0} isimli kişiyi arkadaşlıktan çıkarmak istediğinize emin misiniz?", UserHelper.ScreenName(View.User));
 
             ShowAlert.Dispatch(new AlertVO
             {
-                Text = str,
+                Text = question,
                 Buttons = new []
                 {
                     new AlertButtonVO

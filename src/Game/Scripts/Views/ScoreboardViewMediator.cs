@@ -83,7 +83,7 @@ namespace Assets.Game.Scripts.Views
 
                 View.UserContainer[index].SetActive(true);
 
-                var user = (User)null;
+                User user = null;
                 // A seat counts as a bot when the room variable "rl" holds an array that contains
                 // this seat number.
                 var isBot = (RoomService.CurrentGame.GetVariable("rl") != null &&
