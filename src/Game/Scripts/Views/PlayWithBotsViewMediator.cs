@@ -4,6 +4,7 @@ using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.LoginService.Services.Enums;
 using Assets.Game.Scripts.Signals;
+using Assets.Game.Scripts.SmartFoxService.Services;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views.AlertViews;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
@@ -64,7 +65,7 @@ namespace Assets.Game.Scripts.Views
 
             ViewManagerService.Destroy(View);
 
-            SmartFoxService.Send(new ExtensionRequest("$SWD", new SFSObject(), RoomService.CurrentGame), SmartFoxQueueType.NONE);
+            SmartFoxService.Send(new ExtensionRequest(SmartFoxExtensionCommands.StartWithDummies, new SFSObject(), RoomService.CurrentGame), SmartFoxQueueType.NONE);
 
             ShowAlert.Dispatch(new AlertVO()
             {
@@ -88,7 +89,7 @@ namespace Assets.Game.Scripts.Views
             if (RoomService.CurrentGame == null || IngameModel.AmISpectator || !IngameModel.AmIOwner)
                 return;
 
-            SmartFoxService.Send(new ExtensionRequest("$SWR", new SFSObject(), RoomService.CurrentGame), SmartFoxQueueType.NONE);
+            SmartFoxService.Send(new ExtensionRequest(SmartFoxExtensionCommands.StartWithBots, new SFSObject(), RoomService.CurrentGame), SmartFoxQueueType.NONE);
         }
 
         void Animate()
