@@ -3,6 +3,7 @@ using Assets.Core.ViewManagerService.Signals;
 using Assets.StrangeIoC.scripts.strange.extensions.command.impl;
 using Assets.Game.Scripts.IngameService.Models.Interfaces;
 using Assets.Game.Scripts.Signals.API;
+using Assets.Game.Scripts.SmartFoxService.Services;
 using Assets.Game.Scripts.SmartFoxService.Services.Interfaces;
 using Assets.Game.Scripts.Views;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
@@ -37,7 +38,7 @@ namespace Assets.Game.Scripts.Commands
 
 		public override void Execute()
 		{
-			if (this.Command != "$SGT") return;
+			if (this.Command != SmartFoxExtensionCommands.StartGameTimer) return;
 
 			if (this.RoomService.CurrentGame == null)
 			{

@@ -2,6 +2,7 @@ using Assets.Core.LocalizationService.Services.Interfaces;
 using Assets.Core.ViewManagerService.Services.Interfaces;
 using Assets.StrangeIoC.scripts.strange.extensions.command.impl;
 using Assets.Game.Scripts.Signals;
+using Assets.Game.Scripts.SmartFoxService.Services;
 using Assets.Game.Scripts.Views;
 using Assets.Game.Scripts.Views.AlertViews;
 using Assets.StrangeIoC.scripts.strange.extensions.injector;
@@ -37,7 +38,7 @@ namespace Assets.Game.Scripts.Commands
 
 		public override void Execute()
 		{
-			if (Command != "$SM") return;
+			if (Command != SmartFoxExtensionCommands.SystemMessage) return;
 
 			var message = this.Data.GetUtfString("message").Trim();
 			// A message that is empty after trimming shows nothing.
