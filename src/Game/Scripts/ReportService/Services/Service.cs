@@ -32,11 +32,11 @@ namespace Assets.Game.Scripts.ReportService.Services
         private IEnumerator Report(Promise promise, Texture2D texture, string mail, string type, string message)
         {
             var url = ConfigLoaderService.Config.root_path + "php/support.php";
-            var png = texture.EncodeToJPG();
+            var jpeg = texture.EncodeToJPG();
             var headers = new System.Collections.Generic.Dictionary<string, string>();
             headers.Add("Content-Type", "image/jpeg");
 
-            var request = new WWW(url, png, headers);
+            var request = new WWW(url, jpeg, headers);
             request.threadPriority = ThreadPriority.High;
             yield return request; // Wait until the download is done
 
