@@ -42,8 +42,8 @@ namespace Assets.Game.Scripts.Commands
 				return;
 			}
 
-			var status = Data.GetBool("isPause");
-			if (status)
+			var paused = Data.GetBool("isPause");
+			if (paused)
 			{
 				// An open break view takes the new user and timeout, and the signal below refreshes
 				// it; a new one reads them when it registers.
@@ -53,7 +53,7 @@ namespace Assets.Game.Scripts.Commands
 				view.Timeout = Data.GetInt("t");
 			}
 
-			PauseGame.Dispatch(status);
+			PauseGame.Dispatch(paused);
 			Fail();
 		}
 	}

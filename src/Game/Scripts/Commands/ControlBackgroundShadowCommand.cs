@@ -25,10 +25,10 @@ namespace Assets.Game.Scripts.Commands
 			var lastView = BreadcrumbsService.GetLast();
 			// An empty view history leaves the shadow as it is.
 			if (lastView == null) return;
-			var map = lastView.GetType() == typeof (RoomView) || lastView.GetType() == typeof (IngameView);
+			var roomOrGameOnTop = lastView.GetType() == typeof (RoomView) || lastView.GetType() == typeof (IngameView);
 
-			var imageG = ContextView.GetComponent<Bootstrap>().ShadowImage.gameObject;
-			if (imageG != null) imageG.SetActive(!map);
+			var shadow = ContextView.GetComponent<Bootstrap>().ShadowImage.gameObject;
+			if (shadow != null) shadow.SetActive(!roomOrGameOnTop);
 		}
 	}
 }

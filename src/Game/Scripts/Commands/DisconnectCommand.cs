@@ -33,7 +33,7 @@ namespace Assets.Game.Scripts.Commands
 			this.SmartFoxService.Logout();
 		}
 
-		private void OnLogout(BaseEvent obj)
+		private void OnLogout(BaseEvent e)
 		{
 			this.SmartFoxService.Client.Disconnect();
 			Release();
