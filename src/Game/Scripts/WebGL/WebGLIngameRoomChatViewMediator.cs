@@ -80,8 +80,7 @@ namespace Assets.Game.Scripts.WebGL
                 Input.mousePosition, null, out point);
             // Pointer point in the parent's local space converted to world space; OnMoveButton and
             // Update compare it with the window's world position.
-            point = View.transform.parent.TransformPoint(point);
-            return point;
+            return View.transform.parent.TransformPoint(point);
         }
 
         private void OnMoveButton(bool down)

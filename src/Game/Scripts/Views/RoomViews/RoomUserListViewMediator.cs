@@ -65,8 +65,7 @@ namespace Assets.Game.Scripts.Views.RoomViews
             // Mouse position is converted into the parent's local space and then to world space
             // before being compared with the panel's world position.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(View.transform.parent.GetComponent<RectTransform>(), Input.mousePosition, null, out var pos);
-            pos = View.transform.parent.TransformPoint(pos);
-            return pos;
+            return View.transform.parent.TransformPoint(pos);
         }
         void OnMoveButton(bool down)
         {
